@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+
+namespace BusTickets
+{
+    public class HttpApi
+    {
+        public class Parameter
+        {
+            public string Name { get; set; }
+            public string Value { get; set; }
+        }
+        private List<Parameter> parameters;
+        private List<Parameter> Parameters
+        {
+            get { return parameters; }
+        }
+
+        public void AddParameter(string pName, string pValue)
+        {
+            if (pValue == null) pValue = "";
+            parameters.Add(new Parameter() { Name = pName, Value = pValue });
+        }
+
+        public HttpApi()
+        {
+            parameters = new List<Parameter>();
+        }
+
+        public string Post(string uri, string apifunc, string data)
+        {
+            try
+            {
+                string resp = "";
+                string furl = uri + "/" + apifunc + "/";
+                if (parameters.Count > 0)
+                {
+                    furl += "?";
+                    string svalue;
+                    bool first = false;
+                    foreach (Parameter p in parameters)
+                    {
+                        if (p.Value == null) svalue = "";
+                        else svalue = p.Value;
+                        svalue = svalue.Replace("+", "%2B");
+                        svalue = svalue.Replace("/", "%2F");
+                        svalue = svalue.Replace("=", "%3D");
+                        svalue = svalue.Replace(".", "%2E");
+                        if (first) furl += "&";
+                        first = true;
+                        furl += p.Name + "=" + svalue;
+                    }
+                }
+                WebClient wc = new WebClient();
+                string ctt = "text/plain; charset=utf-8";
+                wc.Headers[HttpRequestHeader.ContentType] = ctt;
+                resp = wc.UploadString(furl, "POST", data);
+                return resp;
+            }
+            catch (Exception e)
+            {
+                return "Eroare: " + e.Message;
+            }
+        }
+    }
+}
