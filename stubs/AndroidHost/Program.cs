@@ -53,7 +53,8 @@ static class Program
 				Print ("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
 			}
 		}
-		Looper.Invoke (() => { while (Activity.Top != null) Activity.Top.Finish (); });
+		Looper.Invoke (() => Activity.Stack.ToList ().ForEach (a => a.Finish ()));
+		Looper.Invoke (() => { });
 		return 0;
 	}
 
@@ -83,6 +84,12 @@ static class Program
 			return;
 		case "ble":
 			Device.Ble (arg, rest);
+			return;
+		case "card":
+			if (arg == "none")
+				MifareCard.Take ();
+			else
+				MifareCard.Put (arg);
 			return;
 		case "gps":
 			Device.Gps (double.Parse (arg, CultureInfo.InvariantCulture), double.Parse (rest, CultureInfo.InvariantCulture));

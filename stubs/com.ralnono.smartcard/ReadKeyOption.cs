@@ -1,8 +1,6 @@
 // Stand-in for the Java class com.ralnono.smartcard.ReadKeyOption: five values, in constructor order
 // timeOut, pinMaxExtraDigit, keyReturnCondition, echoLcdStartPosition, echoLcdMode; toByteArray lays
 // them out in that order as bytes, with the PIN digit limits as a little-endian word.
-using System.Collections.Generic;
-
 namespace com.ralnono.smartcard
 {
 	public class ReadKeyOption

@@ -11,8 +11,6 @@ using Android.OS;
 using Android.Graphics;
 using Android.Locations;
 using Android.Bluetooth;
-using ACS_API3;
-using BusTickets.BTService;
 
 namespace BusTickets
 {
@@ -244,7 +242,7 @@ namespace BusTickets
         {
             // Reads the text from the base adapter's array, so position must be within that array.
             string item_loc = this.GetItem(position);
-            View viewd = _activity.LayoutInflater.Inflate(Resource.Drawable.CurseSpin, parent, false);
+            View viewd = _activity.LayoutInflater.Inflate(Resource.Layout.CurseSpin, parent, false);
 
             TextView item_locality = viewd.FindViewById<TextView>(Resource.Id.CursaTextView);
             LinearLayout col_select = viewd.FindViewById<LinearLayout>(Resource.Id.LayoutCursa);

@@ -24,7 +24,7 @@ namespace BusTickets
         /// whatever value was loaded or typed the last time the screen was open.
         /// </summary>
         static string NrCal = "1";
-        static string cf, web, dbname, User, Pwd, TcpIP, TcpPort;
+        static string cf, web, dbname, User, Pwd, TcpIP, TcpPort, Api, Token, IdFirma;
         static string IdGrup = "";
         static string IdBilFooter = "";
         static string TimerAb = "1000";
@@ -88,6 +88,15 @@ namespace BusTickets
                                     break;
                                 case "password":
                                     Pwd = sval;
+                                    break;
+                                case "api":
+                                    Api = sval;
+                                    break;
+                                case "token":
+                                    Token = sval;
+                                    break;
+                                case "IdFirma":
+                                    IdFirma = sval;
                                     break;
                                 case "TcpIP":
                                     TcpIP = sval;
@@ -324,10 +333,13 @@ namespace BusTickets
 
             sret = "web=" + web + "\r\n";
             sret += "database=" + dbname + "\r\n";
-            // User and password have no fields on this screen. They are written back as read, and
-            // null becomes an empty value.
+            // User, password and the REST API's address, token and company have no fields on this
+            // screen. They are written back as read, and null becomes an empty value.
             sret += "user=" + User + "\r\n";
             sret += "password=" + Pwd + "\r\n";
+            sret += "api=" + Api + "\r\n";
+            sret += "token=" + Token + "\r\n";
+            sret += "IdFirma=" + IdFirma + "\r\n";
             sret += "TcpIP=" + TcpIP + "\r\n";
             sret += "TcpPort=" + TcpPort + "\r\n";
             sret += "NrCalBilet=" + NrCal + "\r\n";

@@ -28,35 +28,55 @@ namespace BusTickets
             parameters = new List<Parameter>();
         }
 
+        private string Url(string uri, string apifunc)
+        {
+            string furl = uri + "/" + apifunc + "/";
+            if (parameters.Count > 0)
+            {
+                furl += "?";
+                string svalue;
+                bool first = false;
+                foreach (Parameter p in parameters)
+                {
+                    if (p.Value == null) svalue = "";
+                    else svalue = p.Value;
+                    svalue = svalue.Replace("+", "%2B");
+                    svalue = svalue.Replace("/", "%2F");
+                    svalue = svalue.Replace("=", "%3D");
+                    svalue = svalue.Replace(".", "%2E");
+                    if (first) furl += "&";
+                    first = true;
+                    furl += p.Name + "=" + svalue;
+                }
+            }
+            return furl;
+        }
+
         public string Post(string uri, string apifunc, string data)
         {
             try
             {
                 string resp = "";
-                string furl = uri + "/" + apifunc + "/";
-                if (parameters.Count > 0)
-                {
-                    furl += "?";
-                    string svalue;
-                    bool first = false;
-                    foreach (Parameter p in parameters)
-                    {
-                        if (p.Value == null) svalue = "";
-                        else svalue = p.Value;
-                        svalue = svalue.Replace("+", "%2B");
-                        svalue = svalue.Replace("/", "%2F");
-                        svalue = svalue.Replace("=", "%3D");
-                        svalue = svalue.Replace(".", "%2E");
-                        if (first) furl += "&";
-                        first = true;
-                        furl += p.Name + "=" + svalue;
-                    }
-                }
+                string furl = Url(uri, apifunc);
                 WebClient wc = new WebClient();
                 string ctt = "text/plain; charset=utf-8";
                 wc.Headers[HttpRequestHeader.ContentType] = ctt;
                 resp = wc.UploadString(furl, "POST", data);
                 return resp;
+            }
+            catch (Exception e)
+            {
+                return "Eroare: " + e.Message;
+            }
+        }
+
+        public string Get(string uri, string apifunc)
+        {
+            try
+            {
+                WebClient wc = new WebClient();
+                wc.Encoding = System.Text.Encoding.UTF8;
+                return wc.DownloadString(Url(uri, apifunc));
             }
             catch (Exception e)
             {

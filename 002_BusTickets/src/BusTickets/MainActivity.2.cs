@@ -1059,7 +1059,7 @@ namespace BusTickets
                 cmd.Parameters.Add("@Lat", DbType.Double).Value = null;
                 cmd.Parameters.Add("@DataCursa", DbType.Double).Value = (DataCursa - new DateTime(1970,1,1)).TotalSeconds;
 
-                Spinner spinnerTraseuCurs = FindViewById<Spinner>(Resource.Id.spinnerLocP);
+                Spinner spinnerTraseuCurs = FindViewById<Spinner>(Resource.Id.spCurse);
                 s = (string)MainActivity.tbTraseeCurse.Rows[spinnerTraseuCurs.SelectedItemPosition]["OraPlec"];
                 cmd.Parameters.AddWithValue("@OraPlecCursa", s);
                 cmd.Parameters.Add("@IdAb", DbType.Int32).Value = pIdAb;
@@ -1128,7 +1128,7 @@ namespace BusTickets
          //restaurare
          FindViewById<Button>(Resource.Id.ButtonCantitate).Text = Cant.ToString();
          FindViewById<RadioButton>(Resource.Id.RadioButtonDisc0).Checked = true;
-         Button b = FindViewById<Button>(Resource.Id.button1);
+         Button b = FindViewById<Button>(Resource.Id.butPrintBon);
          b.Enabled = true;
          b.SetBackgroundColor(Color.Gold);
          button1_text();

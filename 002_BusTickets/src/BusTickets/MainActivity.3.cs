@@ -20,7 +20,6 @@ namespace BusTickets{
   using Android.Content.PM;
   using System.ServiceModel;
   using System.Timers;
-  using BusTickets.EvenimentareQWS;
   using Android.Runtime;
 
   public partial class MainActivity : Activity, ILocationListener
@@ -143,7 +142,7 @@ namespace BusTickets{
     void TiparesteBon(byte pIdt, byte pIdPlec, byte pIdSos, decimal pPret, byte idDis, byte c) {
       clickBon = 0;
       RunOnUiThread(() => {
-        var button = FindViewById<Button>(Resource.Id.button1);
+        var button = FindViewById<Button>(Resource.Id.butPrintBon);
         button.Enabled = false;
         button.SetBackgroundColor(Color.Red);
       });
@@ -288,7 +287,7 @@ namespace BusTickets{
       Cant = 1;
       PingCmdTime = DateTime.Now;
       RunOnUiThread(() => {
-        var tv = FindViewById<TextView>(Resource.Id.textView11);
+        var tv = FindViewById<TextView>(Resource.Id.txtNrBil);
         var s1 = tv.Text; int n1 = 0;
         if (s1.Trim() != "") int.TryParse(s1, out n1);
         tv.Text = Convert.ToString(n1 + (Cnt * c));
@@ -314,7 +313,7 @@ namespace BusTickets{
     }
 
     void button1_text() {
-      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner1);
+      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
       var i1 = s1.SelectedItemPosition;
       string s;
 
@@ -322,13 +321,13 @@ namespace BusTickets{
       if (!CursaStarted) s = "bon casa";
       else {
         i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) goto no_select;
-        int trasa = TrasAd.Items[i1].Id;
+        byte trasa = (byte)(TrasAd.Items[i1].Id);
 
-        s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner2);
+        s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocPl);
         i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) goto no_select;
         byte lp = (byte)(LocPlecAdapter.Items[i1].Id);
 
-        s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner3);
+        s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocSos);
         i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) goto no_select;
         byte ls = (byte)(LocSosAdapter.Items[i1].Id);
 
@@ -354,23 +353,23 @@ namespace BusTickets{
         if (i1 < Tarife.Count) s = s + ": " + string.Format("{0:N2}", pret) + " LEI";
       }
 no_select:
-      var btn = FindViewById<Button>(Resource.Id.button1);
+      var btn = FindViewById<Button>(Resource.Id.butPrintBon);
       btn.Text = s;
     }
 
     void Click_BiletExtern(object sender, EventArgs e) {
       if (!CursaStarted || PrintBonSem != 0) return;
 
-      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner1);
+      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
       var i1 = s1.SelectedItemPosition;
       i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat traseul."); return; }
       byte trasa = (byte)(TrasAd.Items[i1].Id);
 
-      s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner2);
+      s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocPl);
       i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat localitatea de plecare."); return; }
       byte lp = (byte)(LocPlecAdapter.Items[i1].Id);
 
-      s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner3);
+      s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocSos);
       i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat localitatea de sosire."); return; }
       byte ls = (byte)(LocSosAdapter.Items[i1].Id);
 
@@ -382,7 +381,7 @@ no_select:
       if ((clickBonSt.Year < 2000) || (clickBon == 1)) {
         va = true;
         if (clickBon == 1) {
-          button = FindViewById<Button>(Resource.Id.button1);
+          button = FindViewById<Button>(Resource.Id.butPrintBon);
           button.SetBackgroundColor(Color.Gold);
           button = FindViewById<Button>(Resource.Id.button3);
         }
@@ -412,15 +411,15 @@ no_select:
       if (s.Length > 0) MsgBox(s);
       else {
         Cant = 1;
-        FindViewById<Button>(Resource.Id.button5).Text = Cant.ToString();
+        FindViewById<Button>(Resource.Id.ButtonCantitate).Text = Cant.ToString();
         DiscCur = 0;
-        FindViewById<RadioButton>(Resource.Id.radioButton1).Checked = true;
+        FindViewById<RadioButton>(Resource.Id.RadioButtonDisc0).Checked = true;
       }
       var button = FindViewById<Button>(Resource.Id.button3);
       button.Enabled = true;
       button.SetBackgroundColor(Color.Yellow);
-      FindViewById<Button>(Resource.Id.button5).Text = Cant.ToString();
-      FindViewById<RadioButton>(Resource.Id.radioButton1).Checked = true;
+      FindViewById<Button>(Resource.Id.ButtonCantitate).Text = Cant.ToString();
+      FindViewById<RadioButton>(Resource.Id.RadioButtonDisc0).Checked = true;
     }
 
     /// <summary>
@@ -470,16 +469,16 @@ no_select:
         MsgBox("Casa nu are card sofer.");
         return;
       }
-      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner1);
+      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
       var i1 = s1.SelectedItemPosition;
       i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat traseul."); return; }
       byte trasa = (byte)(TrasAd.Items[i1].Id);
 
-      s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner2);
+      s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocPl);
       i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat localitatea de plecare."); return; }
       byte lp = (byte)(LocPlecAdapter.Items[i1].Id);
 
-      s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner3);
+      s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocSos);
       i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat localitatea de sosire."); return; }
       byte ls = (byte)(LocSosAdapter.Items[i1].Id);
 
@@ -497,7 +496,7 @@ no_select:
         return;
       }
 
-      var button = FindViewById<Button>(Resource.Id.button1);
+      var button = FindViewById<Button>(Resource.Id.butPrintBon);
       bool va;
 
       if ((clickBonSt.Year<2000) || (clickBon == 2)) {
@@ -512,7 +511,7 @@ no_select:
         if (ts.TotalMilliseconds > 1500) va = true; else va = false;
       }
 
-      button = FindViewById<Button>(Resource.Id.button1);
+      button = FindViewById<Button>(Resource.Id.butPrintBon);
       if (va) {
         clickBonSt = DateTime.Now;
         clickBon = 1;
@@ -541,7 +540,7 @@ no_select:
       ((System.Timers.Timer)sender).Dispose();
       RunOnUiThread(() => {
         clickBonSt = new DateTime(1900, 1, 1);
-        if (clickBon == 1) FindViewById<Button>(Resource.Id.button1).SetBackgroundColor(Color.Gold);
+        if (clickBon == 1) FindViewById<Button>(Resource.Id.butPrintBon).SetBackgroundColor(Color.Gold);
         else if (clickBon == 2) FindViewById<Button>(Resource.Id.button3).SetBackgroundColor(Color.Yellow);
         clickBon = 0;
       }
@@ -549,7 +548,7 @@ no_select:
     }
 
     void Click_CursaDn(object sender, EventArgs e) {
-      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner1);
+      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
       var i1 = s1.SelectedItemPosition;
       // Moves to the next item, wrapping from the last item to the first. An empty spinner is left
       // unchanged.
@@ -558,28 +557,28 @@ no_select:
     }
 
     void Click_LocPlecDn(object sender, EventArgs e) {
-      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner2);
+      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocPl);
       var i1 = s1.SelectedItemPosition;
       if (i1 < s1.Count - 1) s1.SetSelection(i1 + 1);
       else if (s1.Count > 0) s1.SetSelection(0);
     }
 
     void Click_LocPlecUp(object sender, EventArgs e) {
-      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner2);
+      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocPl);
       var i1 = s1.SelectedItemPosition;
       if (i1 > 0) s1.SetSelection(i1 - 1);
       else if (s1.Count > 0) s1.SetSelection(s1.Count - 1);
     }
 
     void Click_LocSosDn(object sender, EventArgs e) {
-      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner3);
+      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocSos);
       var i1 = s1.SelectedItemPosition;
       if (i1 < s1.Count - 1) s1.SetSelection(i1 + 1);
       else if (s1.Count > 0) s1.SetSelection(0);
     }
 
     void Click_LocSosUp(object sender, EventArgs e) {
-      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinner3);
+      var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocSos);
       var i1 = s1.SelectedItemPosition;
       if (i1 > 0) s1.SetSelection(i1 - 1);
       else if (s1.Count > 0) s1.SetSelection(s1.Count - 1);

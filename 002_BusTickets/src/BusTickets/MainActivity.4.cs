@@ -457,8 +457,8 @@ namespace BusTickets
 				CurActv.RunOnUiThread( () => {
 					CurActv.FindViewById<Button>( Resource.Id.buttonTraseu ).Enabled = true;
 					if( lok ) {
-						CurActv.FindViewById<Button>( Resource.Id.BtnCant ).Text = Cant.ToString();
-						CurActv.FindViewById<RadioButton>( Resource.Id.RBRest ).Checked = true;
+						CurActv.FindViewById<Button>( Resource.Id.ButtonCantitate ).Text = Cant.ToString();
+						CurActv.FindViewById<RadioButton>( Resource.Id.RadioButtonDisc0 ).Checked = true;
 					}
 				} );
 			}

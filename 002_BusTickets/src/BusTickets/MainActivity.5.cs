@@ -13,18 +13,13 @@ using Android.Views;
 using Android.Widget;
 using Android.OS;
 
-using Java.Lang;
 using Android.Locations;
 
 using System.Runtime.Serialization.Json;
 using System.ServiceModel;
 
-using com.google.zxing.common;
-using com.google.zxing.qrcode;
 
-using BusTickets.com.dranoro.www;
 
-using smartmulticarda;
 using Android.Util;
 
 namespace BusTickets
@@ -172,8 +167,8 @@ namespace BusTickets
                 da.Fill(tbRes);
                 if (tbRes.Rows.Count > 0)
                 {
-                    PreIdPlec = (int)(long)tbRes.Rows[0]["PreIdPlec"];
-                    PreIdSos = (int)(long)tbRes.Rows[0]["PreIdSos"];
+                    PreIdPlec = (int)(long)tbRes.Rows[0]["LocIdPlec"];
+                    PreIdSos = (int)(long)tbRes.Rows[0]["LocIdSos"];
 
                     // The saved shortcut departure/arrival pair is kept only if a fare exists for
                     // exactly that pair. Otherwise both are reset to -1.
@@ -205,7 +200,7 @@ namespace BusTickets
             if (tr < 0)
             {
                 if (CursaStarted == true) return;
-                i = FindViewById<Spinner>(Resource.Id.spTraseu).SelectedItemPosition;
+                i = FindViewById<Spinner>(Resource.Id.spinnerTrasee).SelectedItemPosition;
                 if (i < 0 || i >= Trasee.Count) return;
                 tr = Trasee[i].Id;
             }
@@ -312,7 +307,7 @@ namespace BusTickets
             if (tbTraseeCurse != null && i >= 0 && i < tbTraseeCurse.Rows.Count)
                 me = (string)tbTraseeCurse.Rows[i]["OraPlec"];
 
-            spsc = FindViewById<Spinner>(Resource.Id.spTraseu);
+            spsc = FindViewById<Spinner>(Resource.Id.spinnerTrasee);
             if (me.Length > 0 && d.Year > 2000 && spsc.SelectedItemPosition>=0)
             {
                 Traseu t = Trasee[spsc.SelectedItemPosition];
@@ -652,7 +647,7 @@ namespace BusTickets
         {
             // Quantity cycles 1, 2, 3, 4, then back to 1.
             if (Cant == 4) Cant = 1; else Cant++;
-            FindViewById<TextView>(Resource.Id.btnCant).Text = Cant.ToString();
+            FindViewById<TextView>(Resource.Id.ButtonCantitate).Text = Cant.ToString();
             button1_text();
         }
 

@@ -25,7 +25,7 @@ namespace BusTickets
     {
         private void Click_Favorit(object sender, EventArgs e)
         {
-            Spinner lspm = CurActv.FindViewById<Spinner>(Resource.Id.spTras);
+            Spinner lspm = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
             int isel = lspm.SelectedItemPosition;
             isel = lspm.SelectedItemPosition;
             if (isel < 0 || isel >= lspm.Count)
@@ -34,13 +34,13 @@ namespace BusTickets
             // value is what goes into TraseeShortCut.
             byte tras = (byte)TrasAd.Items[isel].Id;
 
-            Spinner lspp = CurActv.FindViewById<Spinner>(Resource.Id.spPlec);            
+            Spinner lspp = CurActv.FindViewById<Spinner>(Resource.Id.spLocPl);            
             isel = lspp.SelectedItemPosition;
             if (isel < 0 || isel >= lspp.Count)
                 return;
             byte locpl = (byte)LocPlecAdapter.Items[isel].Id;
 
-            Spinner lsps = CurActv.FindViewById<Spinner>(Resource.Id.spSos);            
+            Spinner lsps = CurActv.FindViewById<Spinner>(Resource.Id.spLocSos);            
             isel = lsps.SelectedItemPosition;
             if (isel < 0 || isel >= lsps.Count)
                 return;
@@ -195,14 +195,14 @@ namespace BusTickets
                             BlueDeviceGatt.Disconnect();
                             BlueDeviceGatt = null;
                             RunOnUiThread(() => {
-                                ImageButton ibBlue = CurActv.FindViewById<ImageButton>(Resource.Id.imageButton4);
+                                ImageButton ibBlue = CurActv.FindViewById<ImageButton>(Resource.Id.FabBtDev);
                                 ibBlue.SetImageResource(Resource.Drawable.ic_sync_problem_deepskyBlue_48dp);
                             });
                         }
                     }
 
                     RunOnUiThread(() => {
-                        ImageButton ibBlue = CurActv.FindViewById<ImageButton>(Resource.Id.imageButton4);                        
+                        ImageButton ibBlue = CurActv.FindViewById<ImageButton>(Resource.Id.FabBtDev);                        
                         if (BlueSN.Length > 0)
                             ibBlue.Visibility = ViewStates.Visible;
                         else
@@ -489,7 +489,7 @@ namespace BusTickets
 
         private void AbonToBilet(int pIdCard, string pCF, byte idp, byte ids, decimal pPret, byte pLeg)
         {
-            Spinner lspm = CurActv.FindViewById<Spinner>(Resource.Id.spTras);
+            Spinner lspm = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
             byte IdTras = 0;
             string ss = "";
             int isel = lspm.SelectedItemPosition;
@@ -830,7 +830,7 @@ namespace BusTickets
                         if (binvalid)
                         {
                             Intent intent = new Intent(this, typeof(CardAbo));
-                            Spinner sp = this.FindViewById<Spinner>(Resource.Id.spPlec);
+                            Spinner sp = this.FindViewById<Spinner>(Resource.Id.spLocPl);
                             string s2, s3 = "";
                             string sloc, s4;
                             Localitate loc;
@@ -847,7 +847,7 @@ namespace BusTickets
                                 s1 = "?";
 
 
-                            sp = this.FindViewById<Spinner>(Resource.Id.spSos);
+                            sp = this.FindViewById<Spinner>(Resource.Id.spLocSos);
                             if (sp.Count > 0)
                             {
                                 loc = LocSosAdapter.Items[sp.Count - 1];
@@ -860,7 +860,7 @@ namespace BusTickets
                                 s3 += ";";
                             }
 
-                            Spinner lspm = CurActv.FindViewById<Spinner>(Resource.Id.spTras);
+                            Spinner lspm = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
                             int isel = lspm.SelectedItemPosition;
                             if (isel >= 0 && isel < TrasAd.Count &&
                                     AcsRd.CurrTrasList != null)

@@ -25,8 +25,6 @@ using Android.Bluetooth;
 using Mono.Data.Sqlite;
 using System.Data;
 using Android.Views.InputMethods;
-using BTDevice;
-using ACS;
 using Android.Graphics.Drawables;
 
 namespace BusTickets

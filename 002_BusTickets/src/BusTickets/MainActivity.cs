@@ -72,11 +72,11 @@ namespace BusTickets
 		}
 		private void SpinnersCursaEnable()
 		{
-			Spinner cbTrasee=this.FindViewById<Spinner>(Resource.Id.spinner1);
+			Spinner cbTrasee=this.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
 			// While a trip runs, the route, trip and search and copy buttons stay locked, except
 			// in ControlorMode.
 			cbTrasee.Enabled=!CursaStarted || ControlorMode;
-			Spinner cbCurse=this.FindViewById<Spinner>(Resource.Id.spinner2);
+			Spinner cbCurse=this.FindViewById<Spinner>(Resource.Id.spCurse);
 			cbCurse.Enabled=!CursaStarted || ControlorMode;
 			Button btCautaCursa=this.FindViewById<Button>(Resource.Id.button6);
 			Button btCopiaCursa=this.FindViewById<Button>(Resource.Id.button7);
@@ -129,7 +129,7 @@ namespace BusTickets
 				MsgBox("Lipseste casa de marcat. Setati in configurare."); 
 				return;
 			}
-			Spinner cbTrasee=this.FindViewById<Spinner>(Resource.Id.spinner1);
+			Spinner cbTrasee=this.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
 			if(cbTrasee.SelectedItemPosition<0)
 			{
 				MsgBox("Nu este selectat nici un traseu.");
@@ -141,7 +141,7 @@ namespace BusTickets
 				return;
 			}
 			Traseu tr=Trasee[(int)cbTrasee.SelectedItemPosition];
-			Spinner cbCurse=this.FindViewById<Spinner>(Resource.Id.spinner2);
+			Spinner cbCurse=this.FindViewById<Spinner>(Resource.Id.spCurse);
 			if(!CursaStarted)
 			{
 				if(cbCurse.SelectedItemPosition<0 || cbCurse.SelectedItemPosition>=cbCurse.Count)
@@ -163,7 +163,7 @@ namespace BusTickets
 				b=true;
 			else
 				b=false;
-			Button btStart=this.FindViewById<Button>(Resource.Id.button3);
+			Button btStart=this.FindViewById<Button>(Resource.Id.btStart);
 			if(b)
 			{
 				clickStart=System.DateTime.Now;
@@ -251,7 +251,7 @@ namespace BusTickets
 						SqliteDataAdapter adap=new SqliteDataAdapter("Select changes()", conn);
 						DataTable tbx=new DataTable();
 						adap.Fill(tbx);
-						Spinner curcb=CurActv.FindViewById<Spinner>(Resource.Id.spinner2);
+						Spinner curcb=CurActv.FindViewById<Spinner>(Resource.Id.spCurse);
 						int nrc1=(int)curcb.SelectedItemPosition;
 						// Moves on to the next scheduled departure, unless this was the last one.
 						if(nrc1<curcb.Count-1)
@@ -303,7 +303,7 @@ namespace BusTickets
 		}
 		private void btStartColor()
 		{
-			Button btStart=this.FindViewById<Button>(Resource.Id.button3);
+			Button btStart=this.FindViewById<Button>(Resource.Id.btStart);
 			Android.Graphics.Color col;
 			if(CursaStarted)
 			{

@@ -125,7 +125,9 @@ namespace StandIn
 			var t = FindType (clr);
 			if (t == null && !classPathLoaded) {
 				classPathLoaded = true;
-				foreach (var f in Directory.GetFiles (AppDomain.CurrentDomain.BaseDirectory, "*.Java.dll"))
+				var path = AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic && a.Location.Length > 0)
+					.Select (a => Path.GetDirectoryName (a.Location)).Concat (new[] { AppDomain.CurrentDomain.BaseDirectory });
+				foreach (var f in path.Distinct ().SelectMany (d => Directory.GetFiles (d, "*.Java.dll")))
 					Assembly.LoadFrom (f);
 				t = FindType (clr);
 			}

@@ -42,14 +42,21 @@ namespace StandIn
 				Post (a);
 		}
 
-		/// <summary>Runs a on the UI thread and waits for it and for the work it posted meanwhile.</summary>
+		/// <summary>Runs a on the UI thread and waits for it and for the work it set off there.</summary>
 		public static void Invoke (Action a)
 		{
 			var done = new ManualResetEventSlim ();
 			Exception error = null;
+			Action drain = null;
+			drain = () => {
+				if (queue.Count > 0)
+					Post (drain);
+				else
+					done.Set ();
+			};
 			Post (() => {
 				try { a (); } catch (Exception e) { error = e; }
-				Post (done.Set);
+				Post (drain);
 			});
 			done.Wait ();
 			if (error != null)
