@@ -266,7 +266,7 @@ namespace BusTickets
                 if (tbCurse.Rows.Count > 0 && tbCurse.Rows[0]["DataFin"] == DBNull.Value)
                 {
                     CursaStarted = true;
-                    DataCursa = new DateTime(1970, 1, 1).AddSeconds((long)tbCurse.Rows[0]["Data"]);
+                    DataCursa = new DateTime(1970, 1, 1).AddSeconds(System.Convert.ToInt64(tbCurse.Rows[0]["Data"]));
 
                     // The match is case-insensitive against the day's schedule. If the running
                     // departure is not in today's list, the spinner selection is left unchanged.
