@@ -1,10 +1,15 @@
 #!/usr/bin/env bash
-# Builds everything and starts the app on the stand-ins (see README.md): Android is stubs/AndroidHost,
-# which reads commands from this terminal. The tablet's external storage is the folder run/storage,
-# with the sample settings stubs/config.txt.
+# Builds everything and starts the app on the stand-ins (see README.md): the web service and REST API
+# (stubs/BusTicketsServer, port 8090, data in run/server) and Android (stubs/AndroidHost), which reads
+# commands from this terminal. The tablet's external storage is the folder run/storage, with the
+# sample settings stubs/config.txt; run/ also gets copies of the sample pass cards.
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build BusTickets.slnx -nologo -v q
 mkdir -p run/storage/BusTickets
 [ -f run/storage/BusTickets/config.txt ] || cp stubs/config.txt run/storage/BusTickets/config.txt
+[ -d run/server ] || cp -r stubs/BusTicketsServer/data run/server
+cp -n stubs/cards/*.mfd run/
+mono stubs/BusTicketsServer/bin/Debug/net48/BusTicketsServer.exe 8090 run/server > run/server.log 2>&1 &
+trap 'kill $(jobs -p) 2>/dev/null' EXIT
 mono stubs/AndroidHost/bin/Debug/net48/AndroidHost.exe 002_BusTickets/bin/Debug/net48/BusTickets.dll run/storage

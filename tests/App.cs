@@ -34,19 +34,28 @@ sealed class App : IDisposable
 		host.BeginErrorReadLine ();
 	}
 
-	/// <summary>A new storage folder with the settings (ports of this machine) and, when given, data.</summary>
+	/// <summary>
+	/// A new storage folder with the settings (ports of this machine) and, when given, data put in
+	/// the database that a first start (with no route group, so no download) made.
+	/// </summary>
 	public static App Start (string config = null, Action<App> data = null, string storage = null)
 	{
 		storage = storage ?? Path.Combine (Path.GetTempPath (), "bt-" + Guid.NewGuid ().ToString ("N"));
 		config = config ?? Config ();
 		if (data != null) {
-			using (var first = new App (storage, config))
-				first.Until (() => first.Show ("spinnerTrasee") != null);
+			using (var first = new App (storage, config + "IdG=\n"))
+				first.Started ();
 			data (new App (storage));
 		}
 		var app = new App (storage, config);
-		app.Until (() => app.Show ("spinnerTrasee") != null);
+		app.Started ();
 		return app;
+	}
+
+	/// <summary>Waits for the start's reading (or download) of the local data to end.</summary>
+	void Started ()
+	{
+		Until (() => Show ("spinnerTrasee").Contains ("selection=") && !Show ("buttonTraseu").Contains ("disabled"));
 	}
 
 	App (string storage) { Storage = storage; }
@@ -55,7 +64,7 @@ sealed class App : IDisposable
 	{
 		return $"web=http://127.0.0.1:{web}/BusTickets.svc\ndatabase=demo\nuser=tablet\npassword=secret\nTcpIP=127.0.0.1\n" +
 			$"TcpPort={register}\nNrCalBilet=1\nIdG=1\nIdBiletFooter=\nTimerAb=1000\nText95=Demo\nControl=Nu\n" +
-			$"api=http://127.0.0.1:{web}/api\ntoken=T\nIdFirma=1\n" + more;
+			$"api=http://127.0.0.1:{web}/api\ntoken=DEMO-TOKEN\nIdFirma=1\n" + more;
 	}
 
 	/// <summary>Sends a command; the lines up to its "ok" (dialogs included). An error fails the test.</summary>

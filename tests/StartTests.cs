@@ -79,7 +79,7 @@ public class StartTests
 			Assert.True (a.Until (() => a.Show ("btConfig") != null));
 			var saved = System.IO.File.ReadAllText (System.IO.Path.Combine (a.Storage, "BusTickets", "config.txt"));
 			Assert.Contains ("IdG=2\r\n", saved);
-			Assert.Contains ("api=http://127.0.0.1:1/api\r\ntoken=T\r\nIdFirma=1\r\n", saved);
+			Assert.Contains ("api=http://127.0.0.1:1/api\r\ntoken=DEMO-TOKEN\r\nIdFirma=1\r\n", saved);
 			a.Do ("click btConfig");
 			a.Do ("back");
 			Assert.NotNull (a.Show ("btConfig"));

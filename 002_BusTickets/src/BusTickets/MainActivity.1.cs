@@ -121,7 +121,7 @@ namespace BusTickets
 			TimerCasa = new Timer(TimerCasa_Tick, null, 200, 200);
 			TimerUsb = new Timer(TimerUSB_Tick, null, 1000, 1000);
 			TimerNfc = new Timer(TimerNfcState_Tick, null, 1000, 500);
-			TimerUpload = new Timer(TimerUpload_Tick, null, 5000, 5000);
+			TimerUpload = new Timer(TimerUpload_Tick, null, 2000, 2000);
 			TimerGps = new Timer(TimerGps_Tick, null, 10000, 10000);
 			ThreadPool.QueueUserWorkItem(o => CheckDownload(false));
 		}
@@ -156,9 +156,9 @@ namespace BusTickets
 
 		/// <summary>
 		/// Reads BusTickets/config.txt on external storage, one key=value a line, the keys as Config
-		/// writes them and api, token and IdFirma for the REST API. After the Config screen (pStart
-		/// false) a new service address makes a new service client, and a new register address a
-		/// new link.
+		/// writes them and api, token and IdFirma for the REST API. At start (pStart) the configured
+		/// route group stands until the register reports one. After the Config screen a new service
+		/// address makes a new service client, and a new register address a new link.
 		/// </summary>
 		void ReadConfig(bool pStart)
 		{
@@ -203,6 +203,9 @@ namespace BusTickets
 			{
 				configStatus = e.Message;
 			}
+			int g;
+			if (pStart && IdGrup < 0 && int.TryParse(IdGrupConfig, out g))
+				IdGrup = g;
 			if (pStart)
 				return;
 			if (web != endpointadr)
@@ -266,12 +269,13 @@ namespace BusTickets
 				FindViewById<Spinner>(Resource.Id.spinnerTrasee).Adapter = TrasAd;
 		}
 
-		/// <summary>The ticket buttons work only while a trip runs.</summary>
+		/// <summary>The ticket buttons work only while a trip runs; the print button shows the price then.</summary>
 		void CheckBtBileteEnable()
 		{
 			BileteOn = CursaStarted;
 			FindViewById<Button>(Resource.Id.butPrintBon).Enabled = CursaStarted;
 			FindViewById<Button>(Resource.Id.button3).Enabled = CursaStarted;
+			button1_text();
 		}
 
 		/// <summary>After a trip: a route group or database other than the local data's is downloaded.</summary>
@@ -490,7 +494,7 @@ namespace BusTickets
 		}
 
 		/// <summary>
-		/// Every 5 s, when no other upload runs, the next upload that is due: tickets (then Z
+		/// Every 2 s, when no other upload runs, the next upload that is due: tickets (then Z
 		/// reports), trips, passes and GPS points, each first at start and then every minute; once an
 		/// hour the confirmed rows older than five days are deleted.
 		/// </summary>
