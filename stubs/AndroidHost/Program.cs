@@ -100,31 +100,31 @@ static class Program
 
 	static void OnUi (string cmd, string arg, string rest)
 	{
+		var v = cmd == "back" || cmd == "show" || cmd == "dialog" ? null : Find (arg);
+		if ((cmd == "click" || cmd == "select") && (!v.Enabled || v.Visibility != ViewStates.Visible))
+			throw new InvalidOperationException (arg + " is " + (v.Enabled ? "not visible" : "disabled"));
 		switch (cmd) {
 		case "click":
-			var v = Find (arg);
-			if (!v.Enabled || v.Visibility != ViewStates.Visible)
-				throw new InvalidOperationException (arg + " is " + (v.Enabled ? "not visible" : "disabled"));
 			v.PerformClick ();
 			break;
 		case "select":
-			((AdapterView) Find (arg)).SetSelection (int.Parse (rest));
+			((AdapterView) v).SetSelection (int.Parse (rest));
 			break;
 		case "text":
-			((TextView) Find (arg)).Text = rest;
+			((TextView) v).Text = rest;
 			break;
 		case "check":
-			var c = (CompoundButton) Find (arg);
+			var c = (CompoundButton) v;
 			c.Checked = c is RadioButton || !c.Checked;
 			break;
 		case "focus":
 			if (focused != null)
 				focused.Focus (false);
-			focused = Find (arg);
+			focused = v;
 			focused.Focus (true);
 			break;
 		case "blur":
-			Find (arg).Focus (false);
+			v.Focus (false);
 			focused = null;
 			break;
 		case "dialog":
