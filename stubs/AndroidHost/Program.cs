@@ -83,7 +83,10 @@ static class Program
 				Device.DetachUsb ();
 			return;
 		case "ble":
-			Device.Ble (arg, rest);
+			if (arg == "gone")
+				Device.BleGone (rest);
+			else
+				Device.Ble (arg, rest);
 			return;
 		case "card":
 			if (arg == "none")

@@ -2,7 +2,7 @@
 // connected GATT, and the reader answers on its radio thread as a BLE reader does. It takes its
 // master key (16 zero bytes, as delivered) before escape commands, card power and card commands;
 // card commands go to the card the host puts on it, whose coming and going it reports: status 2 a
-// card is present, 1 none.
+// card is present, 1 none. Once its link is down or it is out of radio range it answers nothing.
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Bluetooth;
@@ -29,7 +29,7 @@ namespace Com.Ralnono.Bluetooth
 		public virtual bool DetectReader (BluetoothGatt gatt, BluetoothReaderGattCallback gattCallback)
 		{
 			var l = listener;
-			var reader = new BluetoothReader ();
+			var reader = new BluetoothReader (gatt);
 			if (l != null)
 				Task.Run (() => l.OnReaderDetection (reader));
 			return true;
@@ -45,6 +45,7 @@ namespace Com.Ralnono.Bluetooth
 		static readonly byte[] masterKey = new byte[16];
 
 		readonly byte[][] keys = new byte[2][];
+		readonly BluetoothGatt gatt;
 		bool authenticated;
 		IOnAtrAvailableListener atr;
 		IOnAuthenticationCompleteListener auth;
@@ -60,8 +61,9 @@ namespace Com.Ralnono.Bluetooth
 		public interface IOnEscapeResponseAvailableListener : IJavaObject { void OnEscapeResponseAvailable (BluetoothReader bluetoothReader, byte[] response, int errorCode); }
 		public interface IOnResponseApduAvailableListener : IJavaObject { void OnResponseApduAvailable (BluetoothReader bluetoothReader, byte[] apdu, int errorCode); }
 
-		internal BluetoothReader ()
+		internal BluetoothReader (BluetoothGatt gatt)
 		{
+			this.gatt = gatt;
 			MifareCard.Changed += present => {
 				var l = change;
 				if (authenticated && l != null)
@@ -69,7 +71,11 @@ namespace Com.Ralnono.Bluetooth
 			};
 		}
 
-		static void Radio (System.Action a) { Task.Run (a); }
+		void Radio (System.Action a)
+		{
+			if (Device.Linked (gatt))
+				Task.Run (a);
+		}
 
 		static int Status { get { return MifareCard.Current == null ? 1 : 2; } }
 
@@ -118,9 +124,11 @@ namespace Com.Ralnono.Bluetooth
 		{
 			var l = apdu;
 			int error = !authenticated ? ErrorNotAuthenticated : Status != 2 ? ErrorCardNotPresent : ErrorSuccess;
-			byte[] answer = error == ErrorSuccess ? MifareCard.Transmit (keys, command) : null;
-			if (l != null)
-				Radio (() => l.OnResponseApduAvailable (this, answer, error));
+			Radio (() => {
+				byte[] answer = error == ErrorSuccess ? MifareCard.Transmit (keys, command) : null;
+				if (l != null)
+					l.OnResponseApduAvailable (this, answer, error);
+			});
 			return authenticated;
 		}
 	}

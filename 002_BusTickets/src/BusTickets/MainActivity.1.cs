@@ -172,6 +172,8 @@ namespace BusTickets
 					configStatus = string.Format("Nu exista {0}", cf);
 					return;
 				}
+				// Config leaves out an empty BlueSN
+				BlueSN = "";
 				foreach (string line in File.ReadAllLines(cf))
 				{
 					int p = line.IndexOf("=");

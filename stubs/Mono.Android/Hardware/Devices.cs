@@ -165,13 +165,13 @@ namespace Android.Bluetooth
 		}
 
 		public BluetoothDevice Device { get; }
+		internal bool Connected;
 
 		/// <summary>Connects when the device is in range; the callback comes on a radio thread.</summary>
 		public bool Connect ()
 		{
-			bool near;
-			lock (BluetoothAdapter.DefaultAdapter.InRange)
-				near = BluetoothAdapter.DefaultAdapter.InRange.Any (d => d.Address == Device.Address);
+			bool near = StandIn.Device.BleInRange (Device.Address);
+			Connected = near;
 			Task.Run (() => callback.OnConnectionStateChange (this, near ? GattStatus.Success : GattStatus.Failure,
 				near ? ProfileState.Connected : ProfileState.Disconnected));
 			return true;
@@ -179,6 +179,7 @@ namespace Android.Bluetooth
 
 		public void Disconnect ()
 		{
+			Connected = false;
 			Task.Run (() => callback.OnConnectionStateChange (this, GattStatus.Success, ProfileState.Disconnected));
 		}
 	}
@@ -229,6 +230,25 @@ namespace StandIn
 		public static void Ble (string name, string address)
 		{
 			BluetoothAdapter.DefaultAdapter.Appear (new BluetoothDevice (name, address));
+		}
+
+		/// <summary>The device leaves radio range: scans miss it and it can answer nothing.</summary>
+		public static void BleGone (string address)
+		{
+			lock (BluetoothAdapter.DefaultAdapter.InRange)
+				BluetoothAdapter.DefaultAdapter.InRange.RemoveAll (d => d.Address == address);
+		}
+
+		/// <summary>A link that is up, to a device in range.</summary>
+		public static bool Linked (BluetoothGatt gatt)
+		{
+			return gatt.Connected && BleInRange (gatt.Device.Address);
+		}
+
+		public static bool BleInRange (string address)
+		{
+			lock (BluetoothAdapter.DefaultAdapter.InRange)
+				return BluetoothAdapter.DefaultAdapter.InRange.Any (d => d.Address == address);
 		}
 	}
 }
