@@ -46,6 +46,26 @@ public class DownloadTests
 	}
 
 	[Fact]
+	public void AFailedDownloadLeavesTheUploadsRunning ()
+	{
+		using (var f = new FakeService ("SaveBileteIDS\n1"))
+		using (var a = App.Start (App.Config (f.Port), Data.Routes)) {
+			a.Do ("click buttonTraseu");
+			a.Do ("dialog DA");
+			Assert.True (a.Until (() => a.Log.Count (l => l.StartsWith ("DIALOG: ")) >= 2));
+			a.Do ("click btLogin");
+			a.Do ("text EdPwd 1234");
+			a.Do ("click btnok");
+			foreach (var i in new[] { 1, 2 }) {
+				a.Do ("click btStart");
+				a.Do ("click btStart");
+				a.Do ("wait 1600");
+			}
+			Assert.True (a.Until (() => Convert.ToInt64 (a.Query ("Select Upload From Curse") [0] [0]) == 1, 10000));
+		}
+	}
+
+	[Fact]
 	public void AnotherRouteGroupIsDownloadedByItself ()
 	{
 		using (var s = new Server ())

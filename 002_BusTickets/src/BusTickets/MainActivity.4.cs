@@ -386,6 +386,7 @@ namespace BusTickets
 				// caut erori
 				if( DataErr.Length > 0 ) {
 					if( pforce ) {
+						Interlocked.Exchange( ref Uploading, 0 );
 						if( DataTrasee || DataLoc || DataTarife || DataTraseeCurse ) {
 							string[] sb = new string[] { "Delete From Trasee", "Delete From Localitati",
 						"Delete From Tarife", "Delete From TraseeShortCut", "Delete From TraseeCurse" };
