@@ -109,6 +109,22 @@ sealed class App : IDisposable
 		return true;
 	}
 
+	/// <summary>Logs the sample driver in (password 1234).</summary>
+	public void Login ()
+	{
+		Do ("click btLogin");
+		Do ("text EdPwd 1234");
+		Do ("click btnok");
+	}
+
+	/// <summary>Taps a button twice, then waits out the 1.5 s in which a tap counts as the second.</summary>
+	public void DoubleTap (string button)
+	{
+		Do ("click " + button);
+		Do ("click " + button);
+		Do ("wait 1600");
+	}
+
 	public string Db { get { return Path.Combine (Storage, "BusTickets", "BusTickets.db3"); } }
 
 	public List<object[]> Query (string sql, params object[] args)

@@ -14,9 +14,7 @@ public class BluetoothTests
 			Data.Routes (x);
 			x.Query ("Insert Into Curse (IdT, IdG, Data, OraPlec, DataStart, Upload) Values(1, 1, @p0, '08:15', @p0, 0)", Data.Today);
 		});
-		a.Do ("click btLogin");
-		a.Do ("text EdPwd 1234");
-		a.Do ("click btnok");
+		a.Login ();
 		return a;
 	}
 

@@ -31,9 +31,7 @@ public class CardTests
 	static App Start (Action<App> data)
 	{
 		var a = App.Start (data: data);
-		a.Do ("click btLogin");
-		a.Do ("text EdPwd 1234");
-		a.Do ("click btnok");
+		a.Login ();
 		a.Do ("usb attach");
 		Assert.True (a.Until (() => a.Show ("textViewNfcDevice").Contains ("\"Card NOT Found\"")));
 		return a;
@@ -52,13 +50,6 @@ public class CardTests
 		Assert.True (a.Dialog (message));
 		a.Do ("dialog OK");
 		return false;
-	}
-
-	static void DoubleTap (App a)
-	{
-		a.Do ("click btStart");
-		a.Do ("click btStart");
-		a.Do ("wait 1600");
 	}
 
 	[Fact]
@@ -80,7 +71,7 @@ public class CardTests
 	{
 		using (var a = Start (x => Trips (x, 0))) {
 			Tap (a, Card ("pass.mfd"), "Dati Start cursa");
-			DoubleTap (a);
+			a.DoubleTap ("btStart");
 			Tap (a, Card ("cancelled.mfd"), "Card Anulat");
 			Tap (a, Card ("no-trips.mfd"), "Card invalid: Nr calatorii");
 			a.Sql ("Insert Into BlackList Values(1001, '12345678')");
@@ -116,9 +107,9 @@ public class CardTests
 		using (var a = Start (x => { Trips (x, 2); Data.Calendar (x, 1, 0); })) {
 			a.Do ("select spinnerTrasee 1");
 			Tap (a, Card ("pass.mfd"), "Card invalid: Traseu");
-			DoubleTap (a);
+			a.DoubleTap ("btStart");
 			a.Do ("select spinnerTrasee 0");
-			DoubleTap (a);
+			a.DoubleTap ("btStart");
 			Tap (a, Card ("pass.mfd", "20260101;20271231", "20200101;20201231"), "Card invalid: Interval valabilitate");
 			Tap (a, Card ("pass.mfd", "30:1:0:2", "30:0:0:2"), "NU este valabil in sarbatori legale.");
 			Tap (a, Card ("pass.mfd", "30:1:0:2", "30:1:1:2"), "Abonament invalid: NU este in perioada cursurilor scolare.");
@@ -134,7 +125,7 @@ public class CardTests
 		var before = File.ReadAllBytes (card);
 		using (var a = Start (x => Trips (x, 0))) {
 			for (int trip = 0; trip < 3; trip++) {
-				DoubleTap (a);
+				a.DoubleTap ("btStart");
 				if (trip == 2) {
 					Tap (a, card, "Card invalid: nr calatorii epuizate pe acest traseu");
 					break;
@@ -144,7 +135,7 @@ public class CardTests
 				a.Do ("click btAboOk");
 				Assert.True (a.Until (() => a.Show ("btStart") != null));
 				Tap (a, card, "Cardul a mai fost folosit in aceasta cursa.");
-				DoubleTap (a);
+				a.DoubleTap ("btStart");
 			}
 			Assert.Equal (1L, a.Query ("Select Count(*) From Abonamente") [0] [0]);
 		}

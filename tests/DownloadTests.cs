@@ -53,14 +53,9 @@ public class DownloadTests
 			a.Do ("click buttonTraseu");
 			a.Do ("dialog DA");
 			Assert.True (a.Until (() => a.Log.Count (l => l.StartsWith ("DIALOG: ")) >= 2));
-			a.Do ("click btLogin");
-			a.Do ("text EdPwd 1234");
-			a.Do ("click btnok");
-			foreach (var i in new[] { 1, 2 }) {
-				a.Do ("click btStart");
-				a.Do ("click btStart");
-				a.Do ("wait 1600");
-			}
+			a.Login ();
+			a.DoubleTap ("btStart");
+			a.DoubleTap ("btStart");
 			Assert.True (a.Until (() => Convert.ToInt64 (a.Query ("Select Upload From Curse") [0] [0]) == 1, 10000));
 		}
 	}

@@ -12,18 +12,14 @@ public class GpsTests
 			x.Sql ("Insert Into Tarife Values(1, 3, 1, 20)", "Insert Into TraseeCurse Values(1, '16:00', '17:00', '', 30, 1, 1, 0)");
 			x.Query ("Insert Into Curse (IdT, IdG, Data, OraPlec, DataStart, Upload) Values(1, 1, @p0, '16:00', @p0, 0)", Data.Today);
 		});
-		a.Do ("click btLogin");
-		a.Do ("text EdPwd 1234");
-		a.Do ("click btnok");
+		a.Login ();
 		return a;
 	}
 
 	static void ExternalTicket (App a, int count)
 	{
-		a.Do ("click button3");
-		a.Do ("click button3");
+		a.DoubleTap ("button3");
 		Assert.True (a.Until (() => a.Query ("Select * From Bilete").Count == count));
-		a.Do ("wait 1600");
 	}
 
 	[Fact]

@@ -9,9 +9,7 @@ public class RegisterTests
 {
 	static void StartTrip (App a)
 	{
-		a.Do ("click btStart");
-		a.Do ("click btStart");
-		a.Do ("wait 1600");
+		a.DoubleTap ("btStart");
 		Assert.Contains ("FINALIZARE", a.Show ("btStart"));
 	}
 
@@ -87,8 +85,7 @@ public class RegisterTests
 			Print (a);
 			Assert.True (a.Until (() => r.Has ("PRINT ticket 1 Z 43: route 1, stop 1 to 2, discount 0, quantity 1")));
 			Assert.True (a.Until (() => a.Query ("Select Nr, Er From Bilete").Select (x => string.Join (" ", x)).SequenceEqual (new[] { "1 0" })));
-			a.Do ("click btStart");
-			a.Do ("click btStart");
+			a.DoubleTap ("btStart");
 			Assert.Equal ("AB123 42", string.Join (" ", a.Query ("Select SerieCasa, Nr From RapoZ").Single ()));
 		}
 	}

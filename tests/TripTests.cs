@@ -13,36 +13,22 @@ public class TripTests
 			"Insert Into Trasee Values(3, 'Cugir - Alba', 103, 0)", "Insert Into Tarife Values(3, 3, 1, 20)");
 	}
 
-	static void Login (App a)
-	{
-		a.Do ("click btLogin");
-		a.Do ("text EdPwd 1234");
-		a.Do ("click btnok");
-	}
-
-	static void DoubleTap (App a, string button)
-	{
-		a.Do ("click " + button);
-		a.Do ("click " + button);
-		a.Do ("wait 1600");
-	}
-
 	[Fact]
 	public void ADoubleTapStartsATripThatTheNextEndsAndARestartFindsAgain ()
 	{
 		string storage;
 		using (var a = App.Start (data: Trips)) {
 			storage = a.Storage;
-			DoubleTap (a, "btStart");
+			a.DoubleTap ("btStart");
 			Assert.True (a.Dialog ("Casier/Sofer lipsa. Dati Login."));
-			Login (a);
+			a.Login ();
 			a.Do ("select spinnerTrasee 2");
-			DoubleTap (a, "btStart");
+			a.DoubleTap ("btStart");
 			Assert.True (a.Dialog ("Nu este selectata cursa."));
 			a.Do ("select spinnerTrasee 0");
 			int last = a.Show ("spCurse").Count (c => c == '|');
 			a.Do ("select spCurse " + (last - 1));
-			DoubleTap (a, "btStart");
+			a.DoubleTap ("btStart");
 			Assert.Contains ("\"FINALIZARE\"", a.Show ("btStart"));
 			Assert.Contains ("disabled", a.Show ("spinnerTrasee"));
 			Assert.Equal ("1 1 16:00 7 AB123", string.Join (" ", a.Query ("Select IdT, IdG, OraPlec, IdSof, SerieCasa From Curse Where DataFin Is Null").Single ()));
@@ -50,7 +36,7 @@ public class TripTests
 		using (var a = App.Start (storage: storage)) {
 			Assert.True (a.Until (() => a.Show ("btStart").Contains ("\"FINALIZARE\"")));
 			Assert.Contains ("selection=" + (a.Show ("spCurse").Count (c => c == '|') - 1), a.Show ("spCurse"));
-			DoubleTap (a, "btStart");
+			a.DoubleTap ("btStart");
 			Assert.Contains ("\" START \"", a.Show ("btStart"));
 			Assert.Contains ("selection=" + a.Show ("spCurse").Count (c => c == '|'), a.Show ("spCurse"));
 			Assert.Empty (a.Query ("Select * From Curse Where DataFin Is Null"));
@@ -62,10 +48,10 @@ public class TripTests
 	public void ATripClosedTwiceIsReported ()
 	{
 		using (var a = App.Start (data: Trips)) {
-			Login (a);
-			DoubleTap (a, "btStart");
+			a.Login ();
+			a.DoubleTap ("btStart");
 			a.Sql ("Update Curse SET DataFin=1");
-			DoubleTap (a, "btStart");
+			a.DoubleTap ("btStart");
 			Assert.True (a.Dialog ("Eroare: Cursa nu a fost actualizata"));
 		}
 	}

@@ -17,7 +17,7 @@ namespace Android.App
 		public bool MainLauncher { get; set; }
 	}
 
-	public enum Result { Canceled = 0, FirstUser = 1, Ok = -1 }
+	public enum Result { Canceled = 0, Ok = -1 }
 
 	public class Activity : ContextWrapper
 	{

@@ -66,13 +66,6 @@ namespace StandIn
 		class UiContext : SynchronizationContext
 		{
 			public override void Post (SendOrPostCallback d, object state) { Looper.Post (() => d (state)); }
-			public override void Send (SendOrPostCallback d, object state)
-			{
-				if (OnUiThread)
-					d (state);
-				else
-					Looper.Invoke (() => d (state));
-			}
 			public override SynchronizationContext CreateCopy () { return this; }
 		}
 	}
