@@ -31,7 +31,7 @@ public class DownloadTests
 	[Fact]
 	public void AWrongTokenOrAStoppedServerShowsTheErrorAndLeavesTheData ()
 	{
-		var s = new Server ();
+		using (var s = new Server ())
 		using (var a = App.Start (App.Config (s.Port).Replace ("password=secret", "password=wrong"), x => { Data.Routes (x); Downloaded (x); })) {
 			a.Do ("click buttonTraseu");
 			a.Do ("dialog DA");
