@@ -12,7 +12,10 @@ public class GpsTests
 			x.Sql ("Insert Into Tarife Values(1, 3, 1, 20)", "Insert Into TraseeCurse Values(1, '16:00', '17:00', '', 30, 1, 1, 0)");
 			x.Query ("Insert Into Curse (IdT, IdG, Data, OraPlec, DataStart, Upload) Values(1, 1, @p0, '16:00', @p0, 0)", Data.Today);
 		});
-		a.Login ();
+		if (config == null)
+			a.Login ();
+		else
+			Assert.True (a.Until (() => a.Show ("textSofer").Contains ("Ion Sofer")));
 		return a;
 	}
 
@@ -51,12 +54,15 @@ public class GpsTests
 	}
 
 	[Fact]
-	public void TheGpsTimerLogsThePositionWithTheTrip ()
+	public void TheGpsTimerLogsThePositionWithTheTripAndTheRegistersTime ()
 	{
-		using (var a = Start ()) {
+		using (var r = new Register ())
+		using (var a = Start (App.Config (1, r.Port))) {
 			a.Do ("gps 46.07 23.57");
-			Assert.True (a.Until (() => a.Query ("Select * From PozGPS").Count > 0, 15000));
-			Assert.Equal ("23.57 46.07 AB123 7 1 1 16:00", string.Join (" ", a.Query ("Select Long, Lat, SerieCasa, IdSof, IdT, IdG, OraPlecCursa From PozGPS") [0]));
+			Assert.True (a.Until (() => a.Query ("Select * From PozGPS").Count > 1, 25000));
+			var rows = a.Query ("Select Long, Lat, SerieCasa, IdSof, IdT, IdG, OraPlecCursa, Data From PozGPS Order By rowid");
+			Assert.Equal ("23.57 46.07 AB123 7 1 1 16:00", string.Join (" ", rows [0].Take (7)));
+			Assert.InRange ((double) rows [1] [7] - (double) rows [0] [7], 8, 12);
 		}
 	}
 }

@@ -45,10 +45,16 @@ public class TripTests
 	}
 
 	[Fact]
-	public void ATripClosedTwiceIsReported ()
+	public void ATripTakesItsTimesFromTheRegistersClockAndATripClosedTwiceIsReported ()
 	{
-		using (var a = App.Start (data: Trips)) {
-			a.Login ();
+		using (var r = new Register ())
+		using (var a = App.Start (App.Config (1, r.Port), Trips)) {
+			Assert.True (a.Until (() => a.Show ("textSofer").Contains ("Ion Sofer")));
+			a.DoubleTap ("btStart");
+			a.Do ("wait 5000");
+			a.DoubleTap ("btStart");
+			var times = a.Query ("Select DataStart, DataFin From Curse").Single ();
+			Assert.InRange ((double) times [1] - (double) times [0], 5, 10);
 			a.DoubleTap ("btStart");
 			a.Sql ("Update Curse SET DataFin=1");
 			a.DoubleTap ("btStart");
@@ -79,6 +85,9 @@ public class TripTests
 			Assert.True (a.Dialog ("Nr bilete in cursa: 6"));
 			Assert.Contains ("Nr abonamente/legitimatii in cursa: 1", a.Log);
 			Assert.Contains ("Bilete: total=4, ramase de trimis=4", a.Log);
+			a.Login ();
+			a.DoubleTap ("button3");
+			Assert.True (a.Until (() => a.Show ("txtNrBil").Contains ("\"8\"")));
 		}
 	}
 

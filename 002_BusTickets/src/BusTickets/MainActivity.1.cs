@@ -49,7 +49,7 @@ namespace BusTickets
 		static int NrZ49, NrBon49, NrBon29;
 		static bool IniSos, IniSpo, CashOn, BileteOn;
 		static DateTime DataCursa, TimpCasa, Data49, last15, last32, last98, last99;
-		static DateTime clickStart, clickBonSt, PingCmdTime;
+		static DateTime clickStart, clickBonSt, PingCmdTime, Ping32Time;
 		static DateTime UploadTime, UploadTime2, UploadTime3, UploadTime4, UploadTime5;
 		static Timer TimerCasa, TimerNfc, TimerUsb, TimerUpload, TimerGps;
 
@@ -352,8 +352,8 @@ namespace BusTickets
 		/// <summary>
 		/// The register link, every 200 ms: connects to TcpIP:TcpPort, takes the replies that came,
 		/// drops a link whose command went unanswered for 10 s, and sends the status commands in
-		/// turn after a connect and after Click_RefreshStat, then again every minute. The screen
-		/// shows the register's status.
+		/// turn after a connect and after Click_RefreshStat, then again every minute, and between
+		/// the rounds reads the register's clock (32) every second. The screen shows the register's status.
 		/// </summary>
 		static void TimerCasa_Tick(object state)
 		{
@@ -395,16 +395,23 @@ namespace BusTickets
 				if (CommStatus < 1)
 					return;
 				a.ReadCasa();
+				bool round = FirstPing != 0 || (DateTime.Now - PingCmdTime).TotalSeconds >= 60;
 				if (NrComSent != 0 && (DateTime.Now - NrComSentTime).TotalSeconds > 10)
 					TcpCliClose = true;
-				else if (NrComSent == 0 && (FirstPing != 0 || (DateTime.Now - PingCmdTime).TotalSeconds >= 60)
+				else if (NrComSent == 0 && (round || (DateTime.Now - Ping32Time).TotalSeconds >= 1)
 					&& Interlocked.CompareExchange(ref PrintBonSem, 1, 0) == 0)
 				{
-					byte cmd = (byte)PingCmd;
-					int k = Array.IndexOf(PingCmds, cmd);
-					FirstPing = k >= 0 && k < PingCmds.Length - 1 ? PingCmds.Length - 1 - k : 0;
-					PingCmd = FirstPing != 0 ? PingCmds[k + 1] : 98;
-					PingCmdTime = DateTime.Now;
+					byte cmd = 32;
+					if (round)
+					{
+						cmd = (byte)PingCmd;
+						int k = Array.IndexOf(PingCmds, cmd);
+						FirstPing = k >= 0 && k < PingCmds.Length - 1 ? PingCmds.Length - 1 - k : 0;
+						PingCmd = FirstPing != 0 ? PingCmds[k + 1] : 98;
+						PingCmdTime = DateTime.Now;
+					}
+					if (cmd == 32)
+						Ping32Time = DateTime.Now;
 					byte[] b = new byte[0];
 					a.SendComanda(cmd, ref b, false);
 					Interlocked.Exchange(ref PrintBonSem, 0);

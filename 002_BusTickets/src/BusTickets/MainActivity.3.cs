@@ -454,7 +454,7 @@ no_select:
       d = (dt - rootTime).TotalSeconds;
       s = SaveBon(2, d, 0, t, p, ss, 0, 0, Cant, 0, 0, DBNull.Value, DBNull.Value, 0, 0);
 
-      RunOnUiThread(() => UpdateCalatori());
+      RunOnUiThread(() => { GetNrBileteCursa(true); UpdateCalatori(); });
       // Both UI updates are queued in order, so the passenger count refreshes before the end
       // handler resets the quantity.
       RunOnUiThread(() => BiletExternEnd(s, true));
