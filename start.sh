@@ -2,7 +2,8 @@
 # Builds everything and starts the app on the stand-ins (see README.md): the web service and REST API
 # (stubs/BusTicketsServer, port 8090, data in run/server), the cash register (stubs/CasaMarcat, port
 # 8091, settings run/casa.txt, printout run/casa.log; "echo z >> run/casa-z.txt" runs its Z report) and
-# Android (stubs/AndroidHost), which reads commands from this terminal. The tablet's external storage is the folder run/storage, with the
+# Android (stubs/AndroidHost), which reads commands from this terminal. "./start.sh no-register" leaves the
+# register out. The tablet's external storage is the folder run/storage, with the
 # sample settings stubs/config.txt; run/ also gets copies of the sample pass cards.
 set -euo pipefail
 cd "$(dirname "$0")"
@@ -13,6 +14,8 @@ mkdir -p run/storage/BusTickets
 cp -n stubs/cards/*.mfd stubs/CasaMarcat/casa.txt run/
 touch run/casa-z.txt
 mono stubs/BusTicketsServer/bin/Debug/net48/BusTicketsServer.exe 8090 run/server > run/server.log 2>&1 &
-tail -n 0 -F run/casa-z.txt 2>/dev/null | mono stubs/CasaMarcat/bin/Debug/net48/CasaMarcat.exe 8091 run/casa.txt > run/casa.log 2>&1 &
+if [ "${1:-}" != no-register ]; then
+	tail -n 0 -F run/casa-z.txt 2>/dev/null | mono stubs/CasaMarcat/bin/Debug/net48/CasaMarcat.exe 8091 run/casa.txt > run/casa.log 2>&1 &
+fi
 trap 'pkill -P $$ 2>/dev/null' EXIT
 mono stubs/AndroidHost/bin/Debug/net48/AndroidHost.exe 002_BusTickets/bin/Debug/net48/BusTickets.dll run/storage
