@@ -40,7 +40,7 @@ public class DownloadTests
 			a.Do ("click buttonTraseu");
 			a.Do ("dialog DA");
 			Assert.True (a.Until (() => a.Log.Count (l => l.StartsWith ("DIALOG: ")) >= 4));
-			Assert.Contains ("items=[Alba - Cugir|Sebes - Alba]", a.Show ("spinnerTrasee"));
+			Assert.True (a.Until (() => a.Show ("spinnerTrasee").Contains ("items=[Alba - Cugir|Sebes - Alba]")));
 			Assert.Equal (6L, a.Query ("Select Count(*) From Tarife") [0] [0]);
 		}
 	}

@@ -351,9 +351,10 @@ namespace BusTickets
 
 		/// <summary>
 		/// The register link, every 200 ms: connects to TcpIP:TcpPort, takes the replies that came,
-		/// drops a link whose command went unanswered for 10 s, and sends the status commands in
-		/// turn after a connect and after Click_RefreshStat, then again every minute, and between
-		/// the rounds reads the register's clock (32) every second. The screen shows the register's status.
+		/// drops a link whose command went unanswered for 5 s (10 s for a print, 88), and sends the
+		/// status commands in turn after a connect and after Click_RefreshStat, then again every
+		/// minute, and between the rounds reads the register's clock (32) every second. The screen
+		/// shows the register's status.
 		/// </summary>
 		static void TimerCasa_Tick(object state)
 		{
@@ -396,7 +397,7 @@ namespace BusTickets
 					return;
 				a.ReadCasa();
 				bool round = FirstPing != 0 || (DateTime.Now - PingCmdTime).TotalSeconds >= 60;
-				if (NrComSent != 0 && (DateTime.Now - NrComSentTime).TotalSeconds > 10)
+				if (NrComSent != 0 && (DateTime.Now - NrComSentTime).TotalSeconds > (NrComSent == 88 ? 10 : 5))
 					TcpCliClose = true;
 				else if (NrComSent == 0 && (round || (DateTime.Now - Ping32Time).TotalSeconds >= 1)
 					&& Interlocked.CompareExchange(ref PrintBonSem, 1, 0) == 0)
