@@ -117,7 +117,7 @@ sealed class App : IDisposable
 		Do ("click btnok");
 	}
 
-	/// <summary>Taps a button twice, then waits out the 1.5 s in which a tap counts as the second.</summary>
+	/// <summary>Taps a button twice, then waits out the 1.5 s of the first tap's arming.</summary>
 	public void DoubleTap (string button)
 	{
 		Do ("click " + button);

@@ -73,6 +73,7 @@ public class CardTests
 			Tap (a, Card ("pass.mfd"), "Dati Start cursa");
 			a.DoubleTap ("btStart");
 			Tap (a, Card ("cancelled.mfd"), "Card Anulat");
+			Tap (a, Card ("pass.mfd", ";12345678", " 12345678"), "Eroare Card: CIF");
 			Tap (a, Card ("no-trips.mfd"), "Card invalid: Nr calatorii");
 			a.Sql ("Insert Into BlackList Values(1001, '12345678')");
 			Tap (a, Card ("pass.mfd"), "Card invalid (Blacklist)");

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -14,7 +15,8 @@ public class DownloadTests
 	public void DaOnTheDownloadQuestionFillsTheLocalDatabase ()
 	{
 		using (var s = new Server ())
-		using (var a = App.Start (App.Config (s.Port, more: "IdG=\nIdBiletFooter=1\n"), Downloaded)) {
+		using (var a = App.Start (App.Config (s.Port, more: "IdG=\nIdBiletFooter=1\n").Replace ("DEMO-TOKEN", "DEMO&TOKEN 1%"), Downloaded)) {
+			File.WriteAllText (Path.Combine (s.Data, "api.txt"), "DEMO&TOKEN 1%\t1\n");
 			Assert.Contains ("items=[]", a.Show ("spinnerTrasee"));
 			a.Do ("click buttonTraseu");
 			a.Do ("dialog DA");

@@ -28,6 +28,7 @@ public class TripTests
 			a.Do ("select spinnerTrasee 0");
 			int last = a.Show ("spCurse").Count (c => c == '|');
 			a.Do ("select spCurse " + (last - 1));
+			a.Do ("click btStart");
 			a.DoubleTap ("btStart");
 			Assert.Contains ("\"FINALIZARE\"", a.Show ("btStart"));
 			Assert.Contains ("disabled", a.Show ("spinnerTrasee"));
@@ -69,6 +70,8 @@ public class TripTests
 		foreach (var t in new[] { "1, 2, 3, Null", "2, 3, 2, Null", "1, 3, 1, Null", "1, 2, 1, 1001" })
 			x.Query ("Insert Into Bilete (SerieCasa, Data, IdSof, IdG, IdT, IdPlec, IdSos, Nrb, IdAb, Pret, Disc, Anulat, Extern, UpLoad, Er, DataCursa, OraPlecCursa)" +
 				" Values('AB123', @p0, 7, 1, 1, " + t + ", 10, 0, 0, 0, 0, 0, @p1, '16:00')", Data.Today + 3600, Data.Today);
+		// a cancelled ticket counts nowhere
+		x.Query ("Insert Into Bilete (Data, IdT, IdPlec, IdSos, Nrb, Anulat, UpLoad, DataCursa, OraPlecCursa) Values(@p0, 1, 1, 2, 4, 1, 0, @p1, '16:00')", Data.Today + 3600, Data.Today);
 	}
 
 	[Fact]
@@ -84,7 +87,7 @@ public class TripTests
 			a.Do ("click txtNrBil");
 			Assert.True (a.Dialog ("Nr bilete in cursa: 6"));
 			Assert.Contains ("Nr abonamente/legitimatii in cursa: 1", a.Log);
-			Assert.Contains ("Bilete: total=4, ramase de trimis=4", a.Log);
+			Assert.Contains ("Bilete: total=5, ramase de trimis=5", a.Log);
 			a.Login ();
 			a.DoubleTap ("button3");
 			Assert.True (a.Until (() => a.Show ("txtNrBil").Contains ("\"8\"")));
@@ -99,6 +102,8 @@ public class TripTests
 			Data.Routes (x);
 			foreach (var t in new[] { "7, 2, 12.5, 50, 0, Null", "7, 1, 20, 0, 0, Null", "7, 1, 9, 0, 1, Null", "8, 1, 9, 0, 0, Null", "7, 1, 9, 0, 0, 1001" })
 				x.Query ("Insert Into Bilete (Data, IdSof, Nrb, Pret, Disc, Extern, IdAb) Values(@p0, " + t + ")", Data.Today + 60);
+			x.Sql ("Update Bilete SET Anulat=0");
+			x.Query ("Insert Into Bilete (Data, IdSof, Nrb, Pret, Disc, Extern, Anulat) Values(@p0, 7, 1, 9, 0, 0, 1)", Data.Today + 60);
 		})) {
 			Assert.True (a.Until (() => a.Show ("textSofer").Contains ("Ion Sofer")));
 			a.Do ("click imgCash");

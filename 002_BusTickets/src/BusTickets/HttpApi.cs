@@ -40,6 +40,7 @@ namespace BusTickets
                 {
                     if (p.Value == null) svalue = "";
                     else svalue = p.Value;
+                    svalue = Uri.EscapeDataString(svalue);
                     svalue = svalue.Replace("+", "%2B");
                     svalue = svalue.Replace("/", "%2F");
                     svalue = svalue.Replace("=", "%3D");
@@ -58,11 +59,13 @@ namespace BusTickets
             {
                 string resp = "";
                 string furl = Url(uri, apifunc);
-                WebClient wc = new WebClient();
-                string ctt = "text/plain; charset=utf-8";
-                wc.Headers[HttpRequestHeader.ContentType] = ctt;
-                resp = wc.UploadString(furl, "POST", data);
-                return resp;
+                using (WebClient wc = new WebClient())
+                {
+                    string ctt = "text/plain; charset=utf-8";
+                    wc.Headers[HttpRequestHeader.ContentType] = ctt;
+                    resp = wc.UploadString(furl, "POST", data);
+                    return resp;
+                }
             }
             catch (Exception e)
             {
@@ -74,9 +77,11 @@ namespace BusTickets
         {
             try
             {
-                WebClient wc = new WebClient();
-                wc.Encoding = System.Text.Encoding.UTF8;
-                return wc.DownloadString(Url(uri, apifunc));
+                using (WebClient wc = new WebClient())
+                {
+                    wc.Encoding = System.Text.Encoding.UTF8;
+                    return wc.DownloadString(Url(uri, apifunc));
+                }
             }
             catch (Exception e)
             {

@@ -420,6 +420,10 @@ namespace BusTickets
                buf[4 + n + 2] = 3; //STOP
 
                TcpSendErr = "";
+               // NrComSent is set before the write starts, so a reply handled at once still clears
+               // it; each ReceivedComNN handler clears it to 0, which is what ends the wait loop below.
+               NrComSent = cmd;
+               NrComSentTime = DateTime.Now;
 
                if (psync)
                {
@@ -430,19 +434,16 @@ namespace BusTickets
                {
                    // The counter is decremented in OnCmdBufWrite when the async write completes or
                    // fails.
-                   sendanum++;
+                   Interlocked.Increment(ref sendanum);
                    TcpCli.GetStream().BeginWrite(
                        buf, 0, buf.Length, new AsyncCallback(OnCmdBufWrite), this);
                }
-               // NrComSent is set after the write is started; each ReceivedComNN handler clears it
-               // to 0, which is what ends the wait loop below.
-               NrComSent = cmd;
-               NrComSentTime = DateTime.Now;
            }
            catch (System.Exception e)
            {
                TcpSendErr = e.Message;
                res = TcpSendErr;
+               NrComSent = 0;
 
                if (TcpCli != null && TcpCli.Connected == false)
                {
@@ -511,7 +512,7 @@ namespace BusTickets
            {
                // Runs on a thread-pool thread when the async write finishes; any failure also
                // clears the pending command so no caller waits on it.
-               sendanum--;
+               Interlocked.Decrement(ref sendanum);
                MainActivity Actv = (MainActivity)ar.AsyncState;
                TcpCli.GetStream().EndWrite(ar);
                TcpSendErr = "";
@@ -656,7 +657,7 @@ namespace BusTickets
                 }
                 else
                 {
-                    if (String.Compare(textSofText, "manager", true) == 0)
+                    if (String.Compare(textSofText.Trim(), "manager", true) == 0)
                     {
                         NumeSofer = "";
                     }

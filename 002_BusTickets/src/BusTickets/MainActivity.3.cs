@@ -400,9 +400,12 @@ no_select:
         timer.Elapsed += new ElapsedEventHandler(TiparesteBonTimedEvent);
         timer.Enabled = true;
       }
-      else new Thread(delegate() {
+      else {
+        clickBonSt = new DateTime(1900, 1, 1);
+        new Thread(delegate() {
         BiletExtern(trasa, lp, ls);
       }).Start();      
+      }
     }
 
     void BiletExternEnd(string s, bool pExchange) {
@@ -445,7 +448,7 @@ no_select:
       string s = "";
       DateTime dt = GetCurTime(ref s);
       if (s.Length > 0) {
-        RunOnUiThread(() => BiletExternEnd(s, false));
+        RunOnUiThread(() => BiletExternEnd(s, true));
         return;
       }
 
@@ -503,7 +506,7 @@ no_select:
         va = true;
         if (clickBon == 2) {
           button = FindViewById<Button>(Resource.Id.button3);
-          button.SetBackgroundColor(Color.Gold);
+          button.SetBackgroundColor(Color.Yellow);
         }
       }
       else {
@@ -522,6 +525,7 @@ no_select:
         timer.Enabled = true;
       }
       else {
+        clickBonSt = new DateTime(1900, 1, 1);
         byte iddis = 0;
         // A negative DiscCur is sent as 0, since it does not fit in a byte.
         if (DiscCur >= 0) iddis = (byte)DiscCur;

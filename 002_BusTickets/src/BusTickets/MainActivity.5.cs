@@ -522,7 +522,7 @@ namespace BusTickets
             {
                 cn = ConnOpen();
                  SqliteDataAdapter da = 
-                     new SqliteDataAdapter("select IdPlec, IdSos, Sum(Nrb) As Nrb from bilete where (DataCursa=@d And OraPlecCursa=@ora And IdT=" + pt.ToString() +
+                     new SqliteDataAdapter("select IdPlec, IdSos, Sum(Nrb) As Nrb from bilete where (DataCursa=@d And OraPlecCursa=@ora And Anulat<>1 And IdT=" + pt.ToString() +
                                            ") Group By IdPlec, IdSos ", cn);
                  da.SelectCommand.Parameters.Add("@d", DbType.Double).Value = (d - azi).TotalSeconds;
                  da.SelectCommand.Parameters.AddWithValue("@ora", po);
@@ -678,7 +678,7 @@ namespace BusTickets
                 cn = ConnOpen();
                 TextView tx = (TextView)FindViewById(Resource.Id.textView1872);
                 SqliteDataAdapter da = 
-                    new SqliteDataAdapter("select sum(Nrb * Round(Pret * (1-Disc/100.0), 2)) from bilete where Extern=0 And IdSof=@IdSof And Data>=@sec And Data<@sec2 And (IdAb is Null)", 
+                    new SqliteDataAdapter("select sum(Nrb * Round(Pret * (1-Disc/100.0), 2)) from bilete where Extern=0 And Anulat<>1 And IdSof=@IdSof And Data>=@sec And Data<@sec2 And (IdAb is Null)", 
                                           cn);
                 da.SelectCommand.Parameters.AddWithValue("@IdSof", IdSof);
                 DateTime azi = new DateTime(1970, 01, 01);

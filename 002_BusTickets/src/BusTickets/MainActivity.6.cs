@@ -91,7 +91,7 @@ namespace BusTickets
             catch (Exception e1)
             {
                 MsgBox(e1.Message);
-                conn.Close();
+                if (conn != null) conn.Close();
             }
             finally
             {
@@ -453,11 +453,13 @@ namespace BusTickets
                         ConnClose(conn);
                     }
                     // A ticket is created only after the pass row was written. A database error
-                    // skips the ticket silently.
+                    // skips the ticket and is shown.
                     if (bok)
                     {
                         AbonToBilet(AcsRd.IdCard, NfcAcs.CardCIF, IdPl, IdSos, pret, leg);
                     }
+                    else
+                        MsgBox(s);
                 }
                 else if (requestCode == 5)
                 {

@@ -348,10 +348,9 @@ namespace BusTickets
                     // CotaTVA to 19.5, because the text is parsed with the invariant culture.
                     List<String> val = LineToList(sr.ReadLine());
                     s = "Update Params SET Disc1=@Disc1, Disc2=@Disc2, Disc3=@Disc3, CotaTVA=@CotaTVA";
-                    // The CF column exists only from database version 23. If CF is in the SQL but
-                    // the reply has only four fields, @CF is never bound and the update fails into
-                    // the catch.
-                    if (versDB >= 23)
+                    // The CF column exists only from database version 23, and CF is set only when
+                    // the reply has a fifth field.
+                    if (versDB >= 23 && val.Count > 4)
                     {
                         s += ", CF=@CF";
                     }

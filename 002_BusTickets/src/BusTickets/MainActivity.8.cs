@@ -481,13 +481,14 @@ namespace BusTickets
         {
             BlueDevAuthSem.WaitOne();
             // The retry timer stops itself once the reader is gone, the device is no longer found,
-            // or authentication has succeeded.
+            // or authentication has succeeded, and lets go of TimerBlueAuth before the semaphore,
+            // so a reader detected meanwhile starts a new timer.
             if (BlueDevReader == null || !BlueDevFound || BlueDevAuthenticated)
             {
-                BlueDevAuthSem.Release();
-                TimerBlueAuth.Enabled = false;
-                TimerBlueAuth.Dispose();
+                ((System.Timers.Timer)sender).Enabled = false;
+                ((System.Timers.Timer)sender).Dispose();
                 TimerBlueAuth = null;
+                BlueDevAuthSem.Release();
                 return;
             }
             byte[] authKey = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };

@@ -176,8 +176,8 @@ namespace BusTickets
 			}
 			else
 			{
-				// Disabled while the database work runs, so a third tap cannot act on the trip
-				// twice.
+				// This tap acts and disarms the button, so a third tap only arms it again.
+				clickStart=new DateTime(1900,1,1);
 				btStart.Enabled=false;
 				// All dates are stored as seconds since 1970-01-01, counted in local time. For
 				// example, 1970-01-02 00:00 is stored as 86400.

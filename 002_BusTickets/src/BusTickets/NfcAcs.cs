@@ -381,7 +381,7 @@ namespace BusTickets
                 await ReadCardSendProcent(hnd, 0.2);
             }
             int i0 = ss.IndexOf(";");
-            if (i0 == 0) return ReadCardRet(4, hnd);
+            if (i0 <= 0) return ReadCardRet(4, hnd);
             ss = ss.Substring(i0 + 1);
 
             CardCIF = ss;
@@ -559,6 +559,7 @@ namespace BusTickets
                     bzi = CalZi1 > 0;
                 }
             }
+            Valoare1 = System.DBNull.Value;
             if (sa[5].Trim() != "")
                 Valoare1 = Convert.ToDouble(sa[5], CultureInfo.InvariantCulture);
             TVA1 = System.DBNull.Value;
