@@ -41,9 +41,6 @@ namespace BusTickets
                     if (p.Value == null) svalue = "";
                     else svalue = p.Value;
                     svalue = Uri.EscapeDataString(svalue);
-                    svalue = svalue.Replace("+", "%2B");
-                    svalue = svalue.Replace("/", "%2F");
-                    svalue = svalue.Replace("=", "%3D");
                     svalue = svalue.Replace(".", "%2E");
                     if (first) furl += "&";
                     first = true;
