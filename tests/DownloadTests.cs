@@ -77,6 +77,17 @@ public class DownloadTests
 	}
 
 	[Fact]
+	public void AFirstStartWithARegisterOfAnotherGroupEndsWithThatGroupAlone ()
+	{
+		using (var s = new Server ())
+		using (var r = new Register ("group=2\n"))
+		using (var a = App.Start (App.Config (s.Port, r.Port))) {
+			Assert.True (a.Until (() => a.Show ("spinnerTrasee").Contains ("items=[Deva - Hunedoara]") && a.Show ("spLocPl").Contains ("items=[Deva|Simeria]"), 90000));
+			Assert.Equal (2L, a.Query ("Select IdGrup From Params") [0] [0]);
+		}
+	}
+
+	[Fact]
 	public void RowsAreUploadedAndMarkedSentAndOldSentRowsPurged ()
 	{
 		double now = (DateTime.Now - new DateTime (1970, 1, 1)).TotalSeconds, old = now - 6 * 86400;

@@ -242,7 +242,9 @@ namespace BusTickets
 							goto eroare;
 					}
 					DataDown = 3;
-					datacli.GetTraseeAsync( dbname, IdGrup, Sha1() );
+					// one group from its first request to the Params row that this download writes
+					int lIdGrup = IdGrup;
+					datacli.GetTraseeAsync( dbname, lIdGrup, Sha1() );
 					tmini = DateTime.Now;
 					while( true ) {
 						if( DataTrasee )
@@ -252,7 +254,7 @@ namespace BusTickets
 							goto eroare;
 					}
 					DataDown = 4;
-					datacli.GetLocalitatiAsync( dbname, IdGrup, Sha1() );
+					datacli.GetLocalitatiAsync( dbname, lIdGrup, Sha1() );
 					tmini = DateTime.Now;
 					while( true ) {
 						if( DataLoc )
@@ -262,7 +264,7 @@ namespace BusTickets
 							goto eroare;
 					}
 					DataDown = 5;
-					datacli.GetTarifeAsync( dbname, IdGrup, Sha1() );
+					datacli.GetTarifeAsync( dbname, lIdGrup, Sha1() );
 					tmini = DateTime.Now;
 					while( true ) {
 						if( DataTarife )
@@ -274,7 +276,7 @@ namespace BusTickets
 					GetListaUsers();
 					GetCaseMarcat();
 					DataDown = 6;
-					datacli.GetTraseeCurseAsync( dbname, IdGrup, Sha1() );
+					datacli.GetTraseeCurseAsync( dbname, lIdGrup, Sha1() );
 					tmini = DateTime.Now;
 					while( true ) {
 						if( DataTraseeCurse )
@@ -307,11 +309,11 @@ namespace BusTickets
 					Interlocked.Exchange( ref Uploading, 0 );
 					cn = ConnOpen();
 					SqliteCommand dbcmd = cn.CreateCommand();
-					dbcmd.CommandText = "Update Params SET IdGrup=" + IdGrup.ToString() + ", dbname=@dbn";
+					dbcmd.CommandText = "Update Params SET IdGrup=" + lIdGrup.ToString() + ", dbname=@dbn";
 					dbcmd.CommandType = CommandType.Text;
 					dbcmd.Parameters.Add( "@dbn", DbType.String ).Value = dbname;
 					dbcmd.ExecuteNonQuery();
-					IdGrupLocal=IdGrup;
+					IdGrupLocal=lIdGrup;
 					dbnamelocal=dbname;
 					DataDown = 8;
 					ConnClose( cn );
