@@ -18,4 +18,4 @@ if [ "${1:-}" != no-register ]; then
 	tail -n 0 -F run/casa-z.txt 2>/dev/null | mono stubs/CasaMarcat/bin/Debug/net48/CasaMarcat.exe 8091 run/casa.txt > run/casa.log 2>&1 &
 fi
 trap 'pkill -P $$ 2>/dev/null' EXIT
-mono stubs/AndroidHost/bin/Debug/net48/AndroidHost.exe 002_BusTickets/bin/Debug/net48/BusTickets.dll run/storage
+mono stubs/AndroidHost/bin/Debug/net48/AndroidHost.exe BusTickets/bin/Debug/net48/BusTickets.dll run/storage
