@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Issue 10: pass cards on the Bluetooth reader.</summary>
+/// <summary>Pass cards on the Bluetooth reader.</summary>
 public class BluetoothTests
 {
 	const string Reader = "12:34:56:78:9A:BC";

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using Xunit;
 
-/// <summary>Issue 9: pass cards on the USB reader.</summary>
+/// <summary>Pass cards on the USB reader.</summary>
 public class CardTests
 {
 	/// <summary>A copy of a sample card, with a piece of its text replaced when asked.</summary>

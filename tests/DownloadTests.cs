@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Issue 6: downloading from and uploading to the web service and REST API stand-in.</summary>
+/// <summary>Downloading from and uploading to the web service and REST API stand-in.</summary>
 public class DownloadTests
 {
 	static void Downloaded (App x)

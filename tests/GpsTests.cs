@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>Issue 11: GPS positions on tickets, the nearest departure stop, the position log.</summary>
+/// <summary>GPS positions on tickets, the nearest departure stop, the position log.</summary>
 public class GpsTests
 {
 	static App Start (string config = null)

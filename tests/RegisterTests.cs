@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using Xunit;
 
-/// <summary>Issue 7: the register link and printing, on the cash register stand-in.</summary>
+/// <summary>The register link and printing, on the cash register stand-in.</summary>
 public class RegisterTests
 {
 	static void StartTrip (App a)

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>Issue 5: the app starts, chooses route, trip and stops, prices, and opens its screens.</summary>
+/// <summary>The app starts, chooses route, trip and stops, prices, and opens its screens.</summary>
 public class StartTests
 {
 	static string Trips (string weekday, string weekend)

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>Issue 8: starting and finishing trips, the trip's counts and load, the day's cash.</summary>
+/// <summary>Starting and finishing trips, the trip's counts and load, the day's cash.</summary>
 public class TripTests
 {
 	/// <summary>Routes, with a 16:00 trip on route 1 every day and a route 3 that has no trips.</summary>
