@@ -206,7 +206,7 @@ namespace BusTickets
         static private int TimerBlueScanSem = 0;
         static private ReaderDetectionListener rdDetect = null;
 
-        private void bp()
+        private void DisableButPrintBon()
         {
             Button butPrintBon = FindViewById<Button>(Resource.Id.butPrintBon);
             butPrintBon.Enabled = false;
@@ -214,17 +214,17 @@ namespace BusTickets
             return;
         }
 
-        private void bq()
+        private void TiparesteBonBusy()
         {
             TiparesteBonEnd("Canal comunicatie ocupat.", false);
         }
 
-        private void br()
+        private void TiparesteBonBusyRelease()
         {
             TiparesteBonEnd("Canal comunicatie ocupat.", true);
         }
 
-        private void bs()
+        private void TiparesteBonReplyError()
         {
             TiparesteBonEnd("Eroare raspuns casa la comanda tiparire bon.", true);
         }
@@ -358,7 +358,7 @@ namespace BusTickets
             FrMain.Visibility = ViewStates.Visible;
         }
 
-        void ca()
+        void ForceDownload()
         {
             CheckDownload(true);
         }
