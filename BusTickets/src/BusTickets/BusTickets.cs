@@ -27,8 +27,8 @@ namespace BusTickets
     }
 
     /// <summary>
-    /// Locality row with coordinates (Long, Lat) and integer counters. None of the shown code reads
-    /// or writes the counters.
+    /// Locality row with coordinates (Long, Lat) and the trip's ticket counters per stop, which
+    /// GetBileteCursa fills and BileteAdapter shows.
     /// </summary>
     public class Localitate
     {
@@ -147,20 +147,20 @@ namespace BusTickets
         /// </summary>
         private View GetCustomView(int position, View convertView, ViewGroup parent, bool dropdown)
         {
-            Traseu item_loc;
+            Traseu item_tras;
             View viewd;
 
             // position must be below Count, or the list indexer throws.
-            item_loc = _trasee[position];
+            item_tras = _trasee[position];
             viewd = _activity.LayoutInflater.Inflate(Resource.Layout.TraseeSpinner, parent, false);
 
-            TextView item_locality = viewd.FindViewById<TextView>(Resource.Id.tvTraseuSpinner);
+            TextView item_traseu = viewd.FindViewById<TextView>(Resource.Id.tvTraseuSpinner);
             LinearLayout col_select = viewd.FindViewById<LinearLayout>(Resource.Id.LayoutTraseu);
 
             // Add data to XML
-            if (item_locality != null)
+            if (item_traseu != null)
             {
-                item_locality.Text = item_loc.Denumire;
+                item_traseu.Text = item_tras.Denumire;
 
                 // Detect if dropdown item selected
                 if (dropdown)
@@ -171,16 +171,16 @@ namespace BusTickets
                     {
                         // Highlight item
                         Color tvBackground = new Color((int)new Android.Graphics.Color(64, 64, 64));
-                        item_locality.SetBackgroundColor(tvBackground);
+                        item_traseu.SetBackgroundColor(tvBackground);
                         col_select.SetBackgroundColor(new Android.Graphics.Color(255, 220, 0));
-                        item_locality.SetTextColor(new Android.Graphics.Color(250, 240, 64));
+                        item_traseu.SetTextColor(new Android.Graphics.Color(250, 240, 64));
                     }
                     else
                     {
                         // Not highlighted
                         col_select.SetBackgroundColor(Android.Graphics.Color.LightGray);
-                        item_locality.SetBackgroundColor(Android.Graphics.Color.Gainsboro);
-                        item_locality.SetTextColor(Android.Graphics.Color.Black);
+                        item_traseu.SetBackgroundColor(Android.Graphics.Color.Gainsboro);
+                        item_traseu.SetTextColor(Android.Graphics.Color.Black);
                     }
                 }
                 else
@@ -241,16 +241,16 @@ namespace BusTickets
         public View GetCustomView(int position, View convertView, ViewGroup parent, bool dropdown)
         {
             // Reads the text from the base adapter's array, so position must be within that array.
-            string item_loc = this.GetItem(position);
+            string item_ora = this.GetItem(position);
             View viewd = _activity.LayoutInflater.Inflate(Resource.Layout.CurseSpin, parent, false);
 
-            TextView item_locality = viewd.FindViewById<TextView>(Resource.Id.CursaTextView);
+            TextView item_cursa = viewd.FindViewById<TextView>(Resource.Id.CursaTextView);
             LinearLayout col_select = viewd.FindViewById<LinearLayout>(Resource.Id.LayoutCursa);
 
             // Add data to XML
-            if (item_locality != null)
+            if (item_cursa != null)
             {
-                item_locality.Text = item_loc;
+                item_cursa.Text = item_ora;
 
                 // Detect if dropdown item selected
                 if (dropdown)
@@ -261,16 +261,16 @@ namespace BusTickets
                     {
                         // Highlight item
                         Color tvBackground = new Color((int)new Android.Graphics.Color(64, 64, 64));
-                        item_locality.SetBackgroundColor(tvBackground);
+                        item_cursa.SetBackgroundColor(tvBackground);
                         col_select.SetBackgroundColor(new Android.Graphics.Color(255, 220, 0));
-                        item_locality.SetTextColor(Android.Graphics.Color.Yellow);
+                        item_cursa.SetTextColor(Android.Graphics.Color.Yellow);
                     }
                     else
                     {
                         // Not highlighted
                         col_select.SetBackgroundColor(Android.Graphics.Color.LightGray);
-                        item_locality.SetBackgroundColor(Android.Graphics.Color.Gainsboro);
-                        item_locality.SetTextColor(Android.Graphics.Color.Black);
+                        item_cursa.SetBackgroundColor(Android.Graphics.Color.Gainsboro);
+                        item_cursa.SetTextColor(Android.Graphics.Color.Black);
                     }
                 }
                 else

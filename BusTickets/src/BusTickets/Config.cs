@@ -54,20 +54,20 @@ namespace BusTickets
                 // screen.
                 if (File.Exists(cf))
                 {
-                    string[] lines_db = File.ReadAllLines(cf);
+                    string[] lines = File.ReadAllLines(cf);
                     int i, p;
                     string snume, sval;
 
-                    for (i = 0; i < lines_db.Length; i++)
+                    for (i = 0; i < lines.Length; i++)
                     {
                         // Splits at the first '=' only, so values may contain '='. For example,
                         // "password=a=b" gives "a=b". Lines without '=' are skipped, unknown keys
                         // are ignored, and a repeated key keeps its last value.
-                        p = lines_db[i].IndexOf("=");
+                        p = lines[i].IndexOf("=");
                         if (p >= 0)
                         {
-                            snume = lines_db[i].Substring(0, p).Trim();
-                            sval = lines_db[i].Substring(p + 1).Trim();
+                            snume = lines[i].Substring(0, p).Trim();
+                            sval = lines[i].Substring(p + 1).Trim();
 
                             switch (snume)
                             {

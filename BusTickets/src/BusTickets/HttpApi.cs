@@ -35,15 +35,15 @@ namespace BusTickets
             {
                 furl += "?";
                 string svalue;
-                bool first = false;
+                bool afterFirst = false;
                 foreach (Parameter p in parameters)
                 {
                     if (p.Value == null) svalue = "";
                     else svalue = p.Value;
                     svalue = Uri.EscapeDataString(svalue);
                     svalue = svalue.Replace(".", "%2E");
-                    if (first) furl += "&";
-                    first = true;
+                    if (afterFirst) furl += "&";
+                    afterFirst = true;
                     furl += p.Name + "=" + svalue;
                 }
             }

@@ -1132,7 +1132,7 @@ namespace BusTickets
          Button b = FindViewById<Button>(Resource.Id.butPrintBon);
          b.Enabled = true;
          b.SetBackgroundColor(Color.Gold);
-         button1_text();
+         butPrintBon_text();
          FindViewById<Button>(Resource.Id.ButtonCantitate).Text = Cant.ToString();
          FindViewById<RadioButton>(Resource.Id.RadioButtonDisc0).Checked = true;
        }

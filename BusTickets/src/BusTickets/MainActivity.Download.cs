@@ -439,8 +439,8 @@ namespace BusTickets
 				Tarife.Clear();
 				spinPi = -1;
 				spinSi = -1;
-				List<Localitate> pldemo = new List<Localitate>();
-				SpinnerLocsAdapters( pldemo, pldemo );
+				List<Localitate> noLocs = new List<Localitate>();
+				SpinnerLocsAdapters( noLocs, noLocs );
 				CurActv.RunOnUiThread( () => {
 					CurActv.FindViewById<Spinner>( Resource.Id.spinnerTrasee ).Adapter = TrasAd;
 				} );

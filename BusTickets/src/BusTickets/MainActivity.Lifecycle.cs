@@ -277,7 +277,7 @@ namespace BusTickets
 			BileteOn = CursaStarted;
 			FindViewById<Button>(Resource.Id.butPrintBon).Enabled = CursaStarted;
 			FindViewById<Button>(Resource.Id.button3).Enabled = CursaStarted;
-			button1_text();
+			butPrintBon_text();
 		}
 
 		/// <summary>After a trip: a route group or database other than the local data's is downloaded.</summary>

@@ -312,7 +312,7 @@ namespace BusTickets{
       return(v);
     }
 
-    void button1_text() {
+    void butPrintBon_text() {
       var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
       var i1 = s1.SelectedItemPosition;
       string s;

@@ -217,9 +217,9 @@ namespace BusTickets
                 DateTime d = GetCurTime(ref s);
                 // Departures are keyed by calendar day, so the time of day is dropped and the day
                 // is expressed as seconds since 1970-01-01 to match the Data column.
-                DateTime azi = new DateTime(1970, 01, 01); d = new DateTime(d.Year, d.Month, d.Day);
+                DateTime rootTime = new DateTime(1970, 01, 01); d = new DateTime(d.Year, d.Month, d.Day);
                 SqliteDataAdapter daC = new SqliteDataAdapter("Select * FROM CalendarCurse Where Data=@d", cn1);
-                daC.SelectCommand.Parameters.AddWithValue("@d", (d - azi).TotalSeconds);
+                daC.SelectCommand.Parameters.AddWithValue("@d", (d - rootTime).TotalSeconds);
                 System.Data.DataTable tbCC = new System.Data.DataTable();
                 daC.Fill(tbCC);
                 bool flcs = false, flsl = false;
@@ -359,7 +359,7 @@ namespace BusTickets
         {
             if (OraPlecCursa.Length == 0) return;
             string s=""; DateTime d = GetCurTime(ref s);
-            DateTime azi = new DateTime(1970, 01, 01);
+            DateTime rootTime = new DateTime(1970, 01, 01);
             // If GetCurTime reported an error in s, nothing is shown.
             if (s.Length > 0) return;
             d = new DateTime(d.Year, d.Month, d.Day);
@@ -367,7 +367,7 @@ namespace BusTickets
             SqliteConnection cn = null;
             try {
                 cn = ConnOpen();
-                double dsec = (d-azi).TotalSeconds;
+                double dsec = (d-rootTime).TotalSeconds;
                 // Cancelled tickets (Anulat = 1) are excluded. The detailed variant splits rows by
                 // whether IdAb is set, counting them as passes rather than tickets.
                 if (pTot) s = "select Sum(Nrb) from Bilete where DataCursa=@sec And OraPlecCursa=@Ora And Anulat<>1";
@@ -442,7 +442,7 @@ namespace BusTickets
             IniPlec = false; spinPi = e.Position;
 
             // textul de buton
-            button1_text();
+            butPrintBon_text();
 
             // recompletare lista spinnerului de sosire
             for (i = 0; i < Tarife.Count; ++i)
@@ -505,7 +505,7 @@ namespace BusTickets
         void GetBileteCursa(DateTime d, string po, int pt)
         {
             System.Data.DataTable tbRes = new System.Data.DataTable();
-            DateTime azi = new DateTime(1970, 01, 01); Localitate l = null;
+            DateTime rootTime = new DateTime(1970, 01, 01); Localitate l = null;
 
             List<BileteSos> SS = new List<BileteSos>();
             
@@ -524,7 +524,7 @@ namespace BusTickets
                  SqliteDataAdapter da = 
                      new SqliteDataAdapter("select IdPlec, IdSos, Sum(Nrb) As Nrb from bilete where (DataCursa=@d And OraPlecCursa=@ora And Anulat<>1 And IdT=" + pt.ToString() +
                                            ") Group By IdPlec, IdSos ", cn);
-                 da.SelectCommand.Parameters.Add("@d", DbType.Double).Value = (d - azi).TotalSeconds;
+                 da.SelectCommand.Parameters.Add("@d", DbType.Double).Value = (d - rootTime).TotalSeconds;
                  da.SelectCommand.Parameters.AddWithValue("@ora", po);
                  da.Fill(tbRes);
 
@@ -594,27 +594,27 @@ namespace BusTickets
             spinSi = e.Position;
 
             // textul de buton
-            button1_text();
+            butPrintBon_text();
         }
 
         void rb1_CheckChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
-            if (e.IsChecked) { DiscCur=0; button1_text(); }
+            if (e.IsChecked) { DiscCur=0; butPrintBon_text(); }
         }
 
         void rb2_CheckChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
-            if (e.IsChecked) { DiscCur = 1; button1_text(); }
+            if (e.IsChecked) { DiscCur = 1; butPrintBon_text(); }
         }
 
         void rb3_CheckChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
-            if (e.IsChecked) { DiscCur = 2; button1_text(); }
+            if (e.IsChecked) { DiscCur = 2; butPrintBon_text(); }
         }
 
         void rb4_CheckChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
-            if (e.IsChecked) { DiscCur = 3; button1_text(); }
+            if (e.IsChecked) { DiscCur = 3; butPrintBon_text(); }
         }
 
         void Click_Local(object sender, EventArgs e)
@@ -648,7 +648,7 @@ namespace BusTickets
             // Quantity cycles 1, 2, 3, 4, then back to 1.
             if (Cant == 4) Cant = 1; else Cant++;
             FindViewById<TextView>(Resource.Id.ButtonCantitate).Text = Cant.ToString();
-            button1_text();
+            butPrintBon_text();
         }
 
         void Click_CashOff(object sender, EventArgs eventArgs)
@@ -681,12 +681,12 @@ namespace BusTickets
                     new SqliteDataAdapter("select sum(Nrb * Round(Pret * (1-Disc/100.0), 2)) from bilete where Extern=0 And Anulat<>1 And IdSof=@IdSof And Data>=@sec And Data<@sec2 And (IdAb is Null)", 
                                           cn);
                 da.SelectCommand.Parameters.AddWithValue("@IdSof", IdSof);
-                DateTime azi = new DateTime(1970, 01, 01);
+                DateTime rootTime = new DateTime(1970, 01, 01);
                 DateTime d = GetCurTime(ref s);
                 d = new DateTime(d.Year, d.Month, d.Day);
                 // The day window is [midnight, midnight + 86400 s), with the times stored as
                 // seconds since 1970-01-01. For example, 2 Jan 1970 gives 86400 to 172800.
-                double dsec = (d - azi).TotalSeconds, dsec2 = dsec + 3600 * 24;
+                double dsec = (d - rootTime).TotalSeconds, dsec2 = dsec + 3600 * 24;
 
                 da.SelectCommand.Parameters.AddWithValue("@sec", dsec);
                 da.SelectCommand.Parameters.AddWithValue("@sec2", dsec2);
