@@ -170,8 +170,7 @@ namespace BusTickets
                     if (position == mIndex)
                     {
                         // Highlight item
-                        Color tvBackground = new Color((int)new Android.Graphics.Color(64, 64, 64));
-                        item_traseu.SetBackgroundColor(tvBackground);
+                        item_traseu.SetBackgroundColor(new Color(64, 64, 64));
                         col_select.SetBackgroundColor(new Android.Graphics.Color(255, 220, 0));
                         item_traseu.SetTextColor(new Android.Graphics.Color(250, 240, 64));
                     }
@@ -260,8 +259,7 @@ namespace BusTickets
                     if (position == mIndex)
                     {
                         // Highlight item
-                        Color tvBackground = new Color((int)new Android.Graphics.Color(64, 64, 64));
-                        item_cursa.SetBackgroundColor(tvBackground);
+                        item_cursa.SetBackgroundColor(new Color(64, 64, 64));
                         col_select.SetBackgroundColor(new Android.Graphics.Color(255, 220, 0));
                         item_cursa.SetTextColor(Android.Graphics.Color.Yellow);
                     }
@@ -360,8 +358,7 @@ namespace BusTickets
                     if (position == mIndex)
                     {
                         // Highlight item
-                        Color tvBackground = new Color((int)new Android.Graphics.Color(64, 64, 64));
-                        item_locality.SetBackgroundColor(tvBackground);
+                        item_locality.SetBackgroundColor(new Color(64, 64, 64));
                         col_select.SetBackgroundColor(new Android.Graphics.Color(255, 220, 0));
                         item_locality.SetTextColor(Android.Graphics.Color.Yellow);
 

@@ -271,7 +271,6 @@ namespace BusTickets
             string sret;
             int sval;
             Intent result;
-            Result resultCode;
 
             ed = FindViewById<EditText>(Resource.Id.edWeb);
             web = ed.Text;
@@ -409,8 +408,7 @@ namespace BusTickets
 
             result.PutExtra("res", sret);
 
-            resultCode = Result.Ok;
-            SetResult(resultCode, result);
+            SetResult(Result.Ok, result);
             Finish();
         }
 
@@ -420,12 +418,10 @@ namespace BusTickets
         private void Click_Cancel(object sender, EventArgs e)
         {
             Intent result;
-            Result resultCode;
 
             result = new Intent(this, typeof(MainActivity));
-            resultCode = Result.Canceled;
             result.PutExtra("res", "");
-            SetResult(resultCode, result);
+            SetResult(Result.Canceled, result);
 
             Finish();
         }

@@ -81,8 +81,7 @@ namespace BusTickets
             else name.Text = us.UserName;
             Intent i1 = new Intent(this, typeof(MainActivity));
             i1.PutExtra("res", us.Id + ";" + us.UserName);
-            Result rezultat = Result.Ok;
-            SetResult(rezultat, i1);
+            SetResult(Result.Ok, i1);
             Finish();
         }
 
@@ -93,8 +92,7 @@ namespace BusTickets
         {
             Intent ints = new Intent(this, typeof(MainActivity));
             ints.PutExtra("res", "");
-            Result rz = Result.Canceled;
-            SetResult(rz, ints);
+            SetResult(Result.Canceled, ints);
             Finish();
         }
     }

@@ -108,7 +108,7 @@ namespace BusTickets
 
         static private string Err99 = "";
         
-        private static int DataDown = (int)0;
+        private static int DataDown = 0;
         static private char DataDownW = '|';
         static private bool DataParams = false;
         static private bool DataTrasee = false;
@@ -158,8 +158,8 @@ namespace BusTickets
         static private bool localclick = false;
         
         static string NrCalBilet = "1";
-        static private byte Cant = (byte)1;
-        static private byte Data49Z = (byte)0xff;
+        static private byte Cant = 1;
+        static private byte Data49Z = 0xff;
 
         private static int Uploading = 0;
         private static int InNotUploaded = 0;
@@ -233,7 +233,7 @@ namespace BusTickets
         {
             string sret = null;
 
-            if ((object)args.Error != null)
+            if (args.Error != null)
             {
                 sret = args.Error.Message;
                 // The inner exception message is preferred when one exists, because it usually
@@ -351,7 +351,7 @@ namespace BusTickets
             // Values of 1 or more are clamped to 100. For example, 0.5 gives 50 and the text
             // "50%", while 1.2 gives 100.
             if (p >= 1)
-                ub.Progress = Convert.ToInt32(100);
+                ub.Progress = 100;
             else
                 ub.Progress = (int)(p * 100);
             (FindViewById<TextView>(Resource.Id.tPb)).Text = String.Format("{0:0%}", p);
@@ -641,7 +641,7 @@ namespace BusTickets
                 {
                     BlueDevAuthenticated = true;
                     AcsRd.CreateReaderBlue(BlueDevReader);
-                    byte[] bt = { (byte)0xE0, (byte)0x00, (byte)0x00, (byte)0x40, 0x01 };
+                    byte[] bt = { 0xE0, 0x00, 0x00, 0x40, 0x01 };
                     bluetoothReader.TransmitEscapeCommand(bt);
                 }
             }

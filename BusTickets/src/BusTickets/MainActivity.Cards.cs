@@ -155,8 +155,7 @@ namespace BusTickets
         /// </summary>
         public static async Task<string> WriteCard(bool pDecNrCal, byte pzi)
         {
-            string Res = await AcsRd.WriteCard(AcsRd.CurReader, false, true, IdTras, pzi);
-            return Res;
+            return await AcsRd.WriteCard(AcsRd.CurReader, false, true, IdTras, pzi);
         }
 
         public static bool ControlorMode

@@ -404,7 +404,7 @@ namespace BusTickets
                buf[0] = 1;                          //START
                buf[1] = (Byte)(2 + n);                             //NB
                buf[2] = 1;                          //NC
-               buf[3] = (Byte)cmd;                  //CMD
+               buf[3] = cmd;                  //CMD
                Array.Copy(date, 0, buf, 4, n);
                int v = 0;
                // Checksum sums bytes 1..3+n, i.e. NB, NC, CMD and the data, but not START.
@@ -513,7 +513,6 @@ namespace BusTickets
                // Runs on a thread-pool thread when the async write finishes; any failure also
                // clears the pending command so no caller waits on it.
                Interlocked.Decrement(ref sendanum);
-               MainActivity Actv = (MainActivity)ar.AsyncState;
                TcpCli.GetStream().EndWrite(ar);
                TcpSendErr = "";
            }
@@ -980,7 +979,7 @@ namespace BusTickets
            {
                // Fiscal tickets store the Z number from the last status; external tickets (type 2)
                // get NULL NrZ and Extern=1.
-               numr = (int)NrZ49;
+               numr = NrZ49;
            }
            else if (pTip == 2)
            {
@@ -1002,18 +1001,18 @@ namespace BusTickets
                 cmd = new SqliteCommand(s, dc);
                 cmd.Parameters.AddWithValue("@SerieCasa", SerieCasa);
                 cmd.Parameters.Add("@Data", DbType.Int64).Value = (long)sec;
-                cmd.Parameters.AddWithValue("@IdSof", (int)IdSof);
-                cmd.Parameters.AddWithValue("@IdG", (int)IdGrup);
+                cmd.Parameters.AddWithValue("@IdSof", IdSof);
+                cmd.Parameters.AddWithValue("@IdG", IdGrup);
                 cmd.Parameters.Add("@NrZ", System.Data.DbType.Int32).Value = numr;
-                cmd.Parameters.AddWithValue("@Nr", (int)nrb);
-                cmd.Parameters.AddWithValue("@IdT", (byte)pIdt);
-                cmd.Parameters.AddWithValue("@IdPlec", (byte)pIdPlec);
+                cmd.Parameters.AddWithValue("@Nr", nrb);
+                cmd.Parameters.AddWithValue("@IdT", pIdt);
+                cmd.Parameters.AddWithValue("@IdPlec", pIdPlec);
                 // When the arrival stop is the local stop, arrival is set to the departure stop.
                 if ((IdLocal >= 0) && (byte)IdLocal == pIdSos)
                 { //in traseu sat=plecare
                     pIdSos = pIdPlec;
                 }
-                cmd.Parameters.AddWithValue("@IdSos", (byte)pIdSos);
+                cmd.Parameters.AddWithValue("@IdSos", pIdSos);
                 //indicele in tabela traseu: pIdPlec
                 int i;
                 for (i = 0; i < LocTraseu.Count; i++)
@@ -1027,9 +1026,9 @@ namespace BusTickets
                 }
                 cmd.Parameters.Add("@IdPlecIdx", DbType.Int32).Value = i;
 
-                cmd.Parameters.AddWithValue("@Nrb", (byte)c);
-                cmd.Parameters.AddWithValue("@Pret", (decimal)pPret);
-                cmd.Parameters.AddWithValue("@Extern", (byte)ext);
+                cmd.Parameters.AddWithValue("@Nrb", c);
+                cmd.Parameters.AddWithValue("@Pret", pPret);
+                cmd.Parameters.AddWithValue("@Extern", ext);
                 // A discount id outside 1..3 stores 0.
                 if (idDis == 1)
                 {
@@ -1054,8 +1053,8 @@ namespace BusTickets
                 }
                 cmd.Parameters.Add("@CotaTVA", DbType.Decimal).Value = objCotaTVA;
 
-                cmd.Parameters.AddWithValue("@Anulat", (byte)pAn);
-                cmd.Parameters.AddWithValue("@Tiparit", (byte)pTiparit);
+                cmd.Parameters.AddWithValue("@Anulat", pAn);
+                cmd.Parameters.AddWithValue("@Tiparit", pTiparit);
                 cmd.Parameters.Add("@Long", DbType.Double).Value = null;
                 cmd.Parameters.Add("@Lat", DbType.Double).Value = null;
                 cmd.Parameters.Add("@DataCursa", DbType.Double).Value = (DataCursa - new DateTime(1970,1,1)).TotalSeconds;

@@ -171,18 +171,15 @@ namespace BusTickets{
       byte[] pData;
 
       CultureInfo culture = new System.Globalization.CultureInfo("fr-FR");
-      string _cultureFormat;
-      _cultureFormat = "dd/MM/yyyy HH:mm:ss";
+      string _cultureFormat = "dd/MM/yyyy HH:mm:ss";
       double d;
       DateTime dt;
       int nrb;
       DateTime rootTime = new DateTime(1970, 1, 1);
 
-      int Cnt = 1;
-
       // The requested quantity becomes the loop count, and each receipt is then printed for a
       // quantity of 1.
-      Cnt = c;
+      int Cnt = c;
       c = 1;
 
       for (int i = 0; i < Cnt; i++) {

@@ -47,9 +47,9 @@ namespace BusTickets
 
         static void RefreshDiscounturi(Activity a)
         {
-            ((TextView)a.FindViewById<RadioButton>(Resource.Id.radioButton1)).Text = Disc1.ToString() + " %";
-            ((TextView)a.FindViewById<RadioButton>(Resource.Id.radioButton2)).Text = Disc2.ToString() + " %";
-            ((TextView)a.FindViewById<RadioButton>(Resource.Id.radioButton3)).Text = Disc3.ToString() + " %";
+            a.FindViewById<RadioButton>(Resource.Id.radioButton1).Text = Disc1.ToString() + " %";
+            a.FindViewById<RadioButton>(Resource.Id.radioButton2).Text = Disc2.ToString() + " %";
+            a.FindViewById<RadioButton>(Resource.Id.radioButton3).Text = Disc3.ToString() + " %";
         }
 
         static void SpinnerLocsAdapters(List<Localitate> locp, List<Localitate> locs)
@@ -90,7 +90,6 @@ namespace BusTickets
             spinTi = e.Position; TrasAd.SetSelection(e.Position);
             Tarife.Clear();
 
-            Spinner spinner = (Spinner)sender;
             int i;
             Button b = FindViewById<Button>(Resource.Id.btStart);
             CursaStarted = false; DataCursa = new DateTime(1900, 1, 1);

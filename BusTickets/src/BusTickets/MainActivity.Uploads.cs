@@ -140,7 +140,7 @@ namespace BusTickets
 				MsgBox("Eroare pozitionare traseu.");
 				return;
 			}
-			Traseu tr=Trasee[(int)cbTrasee.SelectedItemPosition];
+			Traseu tr=Trasee[cbTrasee.SelectedItemPosition];
 			Spinner cbCurse=this.FindViewById<Spinner>(Resource.Id.spCurse);
 			if(!CursaStarted)
 			{
@@ -213,20 +213,20 @@ namespace BusTickets
 						// becomes DataCursa and is later used to match the row when the trip ends.
 						curTime=new DateTime(curTime.Year,curTime.Month,curTime.Day);
 						cmd.Parameters.AddWithValue("@Data",(curTime-startDT).TotalSeconds);
-						cursql=(string)tbTraseeCurse.Rows[(int)cbCurse.SelectedItemPosition]["OraPlec"];
+						cursql=(string)tbTraseeCurse.Rows[cbCurse.SelectedItemPosition]["OraPlec"];
 						cmd.Parameters.AddWithValue("@OraPlec",cursql);
 						SqliteParameter param=cmd.Parameters.Add("@LV", DbType.Byte);
-						object o2=tbTraseeCurse.Rows[(int)cbCurse.SelectedItemPosition]["LV"];
+						object o2=tbTraseeCurse.Rows[cbCurse.SelectedItemPosition]["LV"];
 						// LV, SL and CS are copied from the selected schedule row, and DBNull is
 						// kept as NULL.
 						if(o2==System.DBNull.Value) { param.Value=o2; }
 						else param.Value=System.Convert.ToByte(o2);
 						param=cmd.Parameters.Add("@SL", DbType.Byte);
-						o2=tbTraseeCurse.Rows[(int)cbCurse.SelectedItemPosition]["SL"];
+						o2=tbTraseeCurse.Rows[cbCurse.SelectedItemPosition]["SL"];
 						if(o2==System.DBNull.Value) { param.Value=o2; }
 						else param.Value=System.Convert.ToByte(o2);
 						param=cmd.Parameters.Add("@CS", DbType.Byte);
-						o2=tbTraseeCurse.Rows[(int)cbCurse.SelectedItemPosition]["CS"];
+						o2=tbTraseeCurse.Rows[cbCurse.SelectedItemPosition]["CS"];
 						if(o2==System.DBNull.Value) { param.Value=o2; }
 						else param.Value=System.Convert.ToByte(o2);
 
@@ -252,7 +252,7 @@ namespace BusTickets
 						DataTable tbx=new DataTable();
 						adap.Fill(tbx);
 						Spinner curcb=CurActv.FindViewById<Spinner>(Resource.Id.spCurse);
-						int nrc1=(int)curcb.SelectedItemPosition;
+						int nrc1=curcb.SelectedItemPosition;
 						// Moves on to the next scheduled departure, unless this was the last one.
 						if(nrc1<curcb.Count-1)
 							curcb.SetSelection(nrc1+1);
@@ -408,7 +408,7 @@ namespace BusTickets
 			}
 			try
 			{
-				result=(string)e.Result;
+				result=e.Result;
 			}
 			catch(Exception er)
 			{
@@ -531,7 +531,7 @@ namespace BusTickets
 			}
 			try
 			{
-				result=(string)e.Result;
+				result=e.Result;
 			}
 			catch(Exception er)
 			{
@@ -657,7 +657,7 @@ namespace BusTickets
 			}
 			try
 			{
-				result=(string)e.Result;
+				result=e.Result;
 			}
 			catch(Exception er)
 			{
@@ -786,7 +786,7 @@ namespace BusTickets
 			}
 			try
 			{
-				result=(string)e.Result;
+				result=e.Result;
 			}
 			catch(Exception er)
 			{

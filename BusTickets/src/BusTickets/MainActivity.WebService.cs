@@ -231,10 +231,6 @@ namespace BusTickets
             {
                 s = e.Message;
                 NfcLabel("Card:" + s);
-                if (AcsRd != null)
-                {
-                    bool isOpened = AcsRd.UsbIsOpened;
-                }
             }
 
         }
@@ -552,7 +548,7 @@ namespace BusTickets
                 cmd1.CommandType = CommandType.Text;
                 object so;
                 if (BiletFooter.Length > 0)
-                { so = (object)BiletFooter; }
+                { so = BiletFooter; }
                 else { so = DBNull.Value; }
                 cmd1.Parameters.Add("@s", DbType.String).Value = so;
                 cmd1.ExecuteNonQuery();
@@ -577,7 +573,6 @@ namespace BusTickets
                     }
                 }
                 er = SendComanda(118, ref data, true);
-                byte st = bstare[4];
             }
             catch (Exception e)
             {

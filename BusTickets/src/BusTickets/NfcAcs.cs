@@ -477,7 +477,7 @@ namespace BusTickets
                 IdCard = 0;
                 for (int i = 0; i <= 3; i++)
                     IdCard += (int)Math.Pow(256, i) * rb[2 + i];
-                if (rb[6] != (byte)0) Anulat = true; else Anulat = false;
+                if (rb[6] != 0) Anulat = true; else Anulat = false;
                 string s = Encoding.Unicode.GetString(rb, 9, rb[7] - 2);
                 sep = new char[] { Convert.ToChar(";") };
                 sa = s.Split(sep);
@@ -486,8 +486,8 @@ namespace BusTickets
                 string sm = sa[0] + " " + sa[1];
                 if (Anulat) sm += " (ANULAT)";
 
-                int i1 = 7 + (int)rb[7];
-                int k = (int)rb[i1];
+                int i1 = 7 + rb[7];
+                int k = rb[i1];
                 sa = Encoding.ASCII.GetString(rb, i1 + 1, k - 1).Split(sep);
                 CI = sa[0];
                 CNP = sa[1];

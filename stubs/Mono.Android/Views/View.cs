@@ -123,10 +123,7 @@ namespace Android.Graphics
 	{
 		readonly int argb;
 
-		public Color (int argb) { this.argb = argb; }
 		public Color (int r, int g, int b) { argb = unchecked ((int) 0xFF000000) | (r & 255) << 16 | (g & 255) << 8 | (b & 255); }
-
-		public static explicit operator int (Color c) { return c.argb; }
 
 		public static Color Black { get { return new Color (0, 0, 0); } }
 		public static Color Cyan { get { return new Color (0, 255, 255); } }
