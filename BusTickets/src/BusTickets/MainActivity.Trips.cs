@@ -232,7 +232,7 @@ namespace BusTickets
                 // Weekdays Mon–Fri use the LV schedule, plus CS if the calendar marks it. A
                 // weekday flagged SL in CalendarCurse, and every weekend day, uses the SL schedule
                 // instead.
-                if ( (int)d.DayOfWeek>=1 && (int)d.DayOfWeek<=5) 
+                if (d.DayOfWeek >= DayOfWeek.Monday && d.DayOfWeek <= DayOfWeek.Friday) 
                 { if (flsl) s = "SL=1"; else { s = "LV=1"; if (flcs) s = s + " OR CS=1"; } }
                 else s = "SL=1";
                 SqliteDataAdapter da = new SqliteDataAdapter("Select * FROM TraseeCurse Where IdT=" + tr.ToString() + " And (" + s + ") ORDER BY OraPlec", cn1);               

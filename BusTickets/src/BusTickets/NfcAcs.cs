@@ -348,13 +348,13 @@ namespace BusTickets
 
             rdBlockErr = await LoadKey(pReader, bKey, 0);
             if (rdBlockErr.Length > 0)
-                return ReadCardRet(1, hnd);
+                return ReadCardRet((int)eStatCitireCard.citire_key1_EROARE, hnd);
             await ReadCardSendProcent(hnd, 0.1);
 
             retbuf = await ReadBlock(pReader, 0, true, 16);
             if (rdBlockErr.Length > 0)
             {
-                if (rdBlockErr.IndexOf("autentificare") >= 0) return ReadCardRet(-1, hnd); else return ReadCardRet(3, hnd);
+                if (rdBlockErr.IndexOf("autentificare") >= 0) return ReadCardRet(-1, hnd); else return ReadCardRet((int)eStatCitireCard.citire_EROARE, hnd);
             }
             string ss = "";
             for (int i = 0; i <= 5; i++)
@@ -365,30 +365,30 @@ namespace BusTickets
             if (rdUsb != null)
             {
                 buf = await ReadBlock(pReader, 1, false, 16);
-                if (rdBlockErr.Length > 0) return ReadCardRet(3, hnd);
+                if (rdBlockErr.Length > 0) return ReadCardRet((int)eStatCitireCard.citire_EROARE, hnd);
                 ss = System.Text.Encoding.UTF8.GetString(buf);
                 await ReadCardSendProcent(hnd, 0.15);
                 buf = await ReadBlock(pReader, 2, false, 16);
-                if (rdBlockErr.Length > 0) return ReadCardRet(3, hnd);
+                if (rdBlockErr.Length > 0) return ReadCardRet((int)eStatCitireCard.citire_EROARE, hnd);
                 ss += System.Text.Encoding.UTF8.GetString(buf);
                 await ReadCardSendProcent(hnd, 0.2);
             }
             else if (rdBlue != null)
             {
                 buf = await ReadBlock(pReader, 1, false, 32);
-                if (rdBlockErr.Length > 0) return ReadCardRet(3, hnd);
+                if (rdBlockErr.Length > 0) return ReadCardRet((int)eStatCitireCard.citire_EROARE, hnd);
                 ss = System.Text.Encoding.UTF8.GetString(buf);
                 await ReadCardSendProcent(hnd, 0.2);
             }
             int i0 = ss.IndexOf(";");
-            if (i0 <= 0) return ReadCardRet(4, hnd);
+            if (i0 <= 0) return ReadCardRet((int)eStatCitireCard.citire_EROARE_CIF, hnd);
             ss = ss.Substring(i0 + 1);
 
             CardCIF = ss;
             bKey = GetKeyFromCIF(CardCIF);
             rdBlockErr = await LoadKey(pReader, bKey, 0);
             if (rdBlockErr.Length > 0)
-                return ReadCardRet(2, hnd);
+                return ReadCardRet((int)eStatCitireCard.citire_key2_EROARE, hnd);
             await ReadCardSendProcent(hnd, 0.25);
 
             int n = 1, j = 0, i1 = 4;
@@ -401,7 +401,7 @@ namespace BusTickets
                         retbuf = await ReadBlock(pReader, (byte)i1, ((i1 % 4) == 0), 16);
                         if (rdBlockErr.Length > 0)
                         {
-                            if (rdBlockErr.IndexOf("autentificare") >= 0) return ReadCardRet(-1, hnd); else return ReadCardRet(3, hnd);
+                            if (rdBlockErr.IndexOf("autentificare") >= 0) return ReadCardRet(-1, hnd); else return ReadCardRet((int)eStatCitireCard.citire_EROARE, hnd);
                         }
                         if (i1 == 4)
                         {
@@ -423,7 +423,7 @@ namespace BusTickets
                     retbuf = await ReadBlock(pReader, (byte)i1, true, 48);
                     if (rdBlockErr.Length > 0)
                     {
-                        if (rdBlockErr.IndexOf("autentificare") >= 0) return ReadCardRet(-1, hnd); else return ReadCardRet(3, hnd);
+                        if (rdBlockErr.IndexOf("autentificare") >= 0) return ReadCardRet(-1, hnd); else return ReadCardRet((int)eStatCitireCard.citire_EROARE, hnd);
                     }
 
                     if (i1 == 4)
@@ -715,15 +715,15 @@ namespace BusTickets
         {
             IIVal = 0;
             int n = ImageCount();
-            int ierr = 0; // Nu are dreptul actual
-            if (n != 1 && n != 2) return 0;
+            int ierr = (int)E_DateValid.DataNOTOK; // Nu are dreptul actual
+            if (n != 1 && n != 2) return (int)E_DateValid.DataNOTOK;
             if (d >= DeLa11 && d <= PanaLa11)
             {
                 if (NrCal1 != 0)
                 {
                     IIVal = 1;
                     SetIntervalText(DeLa11, PanaLa11);
-                    return 1;
+                    return (int)E_DateValid.DataOK;
                 }
                 else
                     ierr = -1;
@@ -734,7 +734,7 @@ namespace BusTickets
                 {
                     IIVal = 1;
                     SetIntervalText(Convert.ToDateTime(DeLa12), Convert.ToDateTime(PanaLa12));
-                    return 1;
+                    return (int)E_DateValid.DataOK;
                 }
                 else
                     ierr = -1;
@@ -746,7 +746,7 @@ namespace BusTickets
                 {
                     IIVal = 2;
                     SetIntervalText(DeLa21, PanaLa21);
-                    return 1;
+                    return (int)E_DateValid.DataOK;
                 }
                 else
                     ierr = -1;
@@ -757,7 +757,7 @@ namespace BusTickets
                 {
                     IIVal = 2;
                     SetIntervalText(Convert.ToDateTime(DeLa22), Convert.ToDateTime(PanaLa22));
-                    return 1;
+                    return (int)E_DateValid.DataOK;
                 }
                 else
                     ierr = -1;
@@ -797,13 +797,13 @@ namespace BusTickets
             byte bz = 0;
             if (IIVal == 1)
             {
-                if (AllTrasee1) return 1; //toate traseele
+                if (AllTrasee1) return (int)E_TraseuValid.TraseuValid; //toate traseele
                 lst = Trasee1;
                 bz = CalZi1;
             }
             else
             {
-                if (AllTrasee2) return 1; //toate traseele
+                if (AllTrasee2) return (int)E_TraseuValid.TraseuValid; //toate traseele
                 lst = Trasee2;
                 bz = CalZi2;
             }
@@ -812,10 +812,10 @@ namespace BusTickets
             for (i = 0; i < lst.Count; i++)
                 if (lst[i].Id == pId)
                 {
-                    iret = 1;
+                    iret = (int)E_TraseuValid.TraseuValid;
                     if (bz > 0 && lst[i].CalZi == pz && lst[i].CalZi > 0 && lst[i].CalZiNr == 0)
                     {
-                        iret = -1;
+                        iret = (int)E_TraseuValid.NrCalatoriiPeTraseuNOK;
                         break;
                     }
                     else
