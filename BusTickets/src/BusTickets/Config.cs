@@ -120,7 +120,7 @@ namespace BusTickets
                                     Text95 = sval.Trim();
                                     break;
                                 case "Control":
-                                    Controlor = Controlor = sval.Trim();
+                                    Controlor = sval.Trim();
                                     break;
                                 case "BlueSN":
                                     BlueSN = sval.Trim();

@@ -27,7 +27,6 @@ namespace BusTickets
         {
             Spinner lspm = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
             int isel = lspm.SelectedItemPosition;
-            isel = lspm.SelectedItemPosition;
             if (isel < 0 || isel >= lspm.Count)
                 return;
             // Route and stop ids are cast to byte. Ids above 255 wrap around, and the wrapped
@@ -170,7 +169,7 @@ namespace BusTickets
             base.OnActivityResult(requestCode, resultCode, data);
             string s;
             string[] words;
-            char[] delchVal = new char[] { Convert.ToChar(";") };
+            char[] delchVal = new char[] { ';' };
             int i;
 
             if (resultCode == Result.Ok)
@@ -248,7 +247,7 @@ namespace BusTickets
                     string[] vals = new string[] {};
                     s = data.GetStringExtra("res");
                     if (s != null)
-                        vals = s.Split(Convert.ToChar(";"));
+                        vals = s.Split(';');
                     if (vals.Length > 1)
                     {
                         if (string.Compare(vals[1], "Da", true) == 0)
@@ -400,9 +399,9 @@ namespace BusTickets
                                 a1 = (da1 - dt0).TotalSeconds;
                             }
                             cmd.Parameters.Add("@DataNasterii", DbType.Double).Value = a1;
-                            a1 = (NfcAcs.DeLa11 - dt0).TotalSeconds; ;
+                            a1 = (NfcAcs.DeLa11 - dt0).TotalSeconds;
                             cmd.Parameters.Add("@DeLa", DbType.Double).Value = a1;
-                            a1 = (NfcAcs.PanaLa11 - dt0).TotalSeconds; ;
+                            a1 = (NfcAcs.PanaLa11 - dt0).TotalSeconds;
                             cmd.Parameters.Add("@PanaLa", DbType.Double).Value = a1;
                             cmd.Parameters.Add("@Valoare", DbType.Double).Value = NfcAcs.Valoare1;
                             cmd.Parameters.Add("@TVA", DbType.Double).Value = NfcAcs.TVA1;
@@ -493,9 +492,8 @@ namespace BusTickets
             Spinner lspm = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
             byte IdTras = 0;
             string ss = "";
-            int isel = lspm.SelectedItemPosition;
             // When no route is selected, IdTras stays 0 and the ticket is saved with route 0.
-            isel = lspm.SelectedItemPosition;
+            int isel = lspm.SelectedItemPosition;
             if (isel >= 0 && isel < lspm.Count)
                 IdTras = (byte)TrasAd.Items[isel].Id;
 
@@ -553,9 +551,8 @@ namespace BusTickets
             // Time of day is dropped so the lookup matches the midnight-based Data key in
             // CalendarCurse.
             cur = new DateTime(cur.Year, cur.Month, cur.Day);
-            // DayOfWeek.Sunday is 0, so the second test is true only on Sunday. Weekends count as
-            // legal holidays.
-            if (cur.DayOfWeek == DayOfWeek.Saturday || cur.DayOfWeek <= DayOfWeek.Sunday)
+            // Weekends count as legal holidays.
+            if (cur.DayOfWeek == DayOfWeek.Saturday || cur.DayOfWeek == DayOfWeek.Sunday)
                 bsl = true;
             try
             {

@@ -359,7 +359,7 @@ no_select:
 
       var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
       var i1 = s1.SelectedItemPosition;
-      i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat traseul."); return; }
+      if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat traseul."); return; }
       byte trasa = (byte)(TrasAd.Items[i1].Id);
 
       s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocPl);
@@ -471,7 +471,7 @@ no_select:
       }
       var s1 = CurActv.FindViewById<Spinner>(Resource.Id.spinnerTrasee);
       var i1 = s1.SelectedItemPosition;
-      i1 = s1.SelectedItemPosition; if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat traseul."); return; }
+      if ((i1 < 0) || (i1 >= s1.Count)) { MsgBox("Nu ati selectat traseul."); return; }
       byte trasa = (byte)(TrasAd.Items[i1].Id);
 
       s1 = CurActv.FindViewById<Spinner>(Resource.Id.spLocPl);

@@ -432,7 +432,7 @@ namespace BusTickets
             // After a resume the spinner may fire for a different position. The saved position is
             // forced back and the real handling waits for the event that follows.
             if (IniPlec && spinPi != e.Position) // dupa resume
-            { (((Spinner)sender)).SetSelection(spinPi); return; }
+            { ((Spinner)sender).SetSelection(spinPi); return; }
 
             // Re-selecting the same departure is ignored unless it comes from a local-button click
             // or the arrival spinner is still initializing.
@@ -588,7 +588,7 @@ namespace BusTickets
 
             // The first event after initialization restores the saved arrival position and is
             // consumed there, so it does not overwrite spinSi.
-            if (IniSos) { (((Spinner)sender)).SetSelection(spinSi); IniSos = false; return; }
+            if (IniSos) { ((Spinner)sender).SetSelection(spinSi); IniSos = false; return; }
 
             spinSi = e.Position;
 

@@ -620,7 +620,6 @@ namespace BusTickets
 					if(row["SL"]!=System.DBNull.Value) { s+=System.Convert.ToString(row["SL"])+"\t";}
 					else { s+="\t";}
 					if(row["CS"]!=System.DBNull.Value) {s+=System.Convert.ToString(row["CS"]);}
-					else {s=(s??"");}
 					if(sr.Length>0) sr+="\n";
 					sr+=s;
 				}

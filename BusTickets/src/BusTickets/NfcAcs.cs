@@ -479,7 +479,7 @@ namespace BusTickets
                     IdCard += (int)Math.Pow(256, i) * rb[2 + i];
                 if (rb[6] != 0) Anulat = true; else Anulat = false;
                 string s = Encoding.Unicode.GetString(rb, 9, rb[7] - 2);
-                sep = new char[] { Convert.ToChar(";") };
+                sep = new char[] { ';' };
                 sa = s.Split(sep);
                 Nume = sa[0];
                 Prenume = sa[1];
@@ -528,7 +528,7 @@ namespace BusTickets
             i1 = rbi[0];
             IndexNrCal1 = IndexImgCount + 1 + i1 + 2;
             string s = Encoding.ASCII.GetString(rbi, 1, i1 - 1);
-            sep = new char[] { Convert.ToChar(";") };
+            sep = new char[] { ';' };
             sa = s.Split(sep);
             DeLa11 = StrToDate(sa[0]);
             PanaLa11 = StrToDate(sa[1]);
@@ -550,9 +550,9 @@ namespace BusTickets
             if (sa1.Length > 1)
             {
                 NrZileText1 = sa1[0];
-                SaDu1 = (sa1[1] == "1") ? true : false;
+                SaDu1 = sa1[1] == "1";
                 if (sa1.Length > 2)
-                    CuSc1 = (sa1[2] == "1") ? true : false;
+                    CuSc1 = sa1[2] == "1";
                 if (sa1.Length > 3 && sa1[3].Trim().Length > 0)
                 {
                     CalZi1 = Convert.ToByte(sa1[3]);
@@ -663,7 +663,7 @@ namespace BusTickets
             i1 = rbi[0];
             IndexNrCal2 = IndexBuff2 + i1 + 2;
             string s = Encoding.ASCII.GetString(rbi, 1, i1 - 1);
-            sep = new char[] { Convert.ToChar(";") };
+            sep = new char[] { ';' };
             sa = s.Split(sep);
             DeLa21 = StrToDate(sa[0]);
             PanaLa21 = StrToDate(sa[1]);
@@ -684,9 +684,9 @@ namespace BusTickets
             if (sa1.Length > 1)
             {
                 NrZileText2 = sa1[0];
-                SaDu2 = (sa1[1] == "1") ? true : false;
+                SaDu2 = sa1[1] == "1";
                 if (sa1.Length > 2)
-                    CuSc2 = (sa1[2] == "1") ? true : false;
+                    CuSc2 = sa1[2] == "1";
                 if (sa1.Length > 3 && sa1[3].Trim().Length > 0)
                 {
                     CalZi2 = Convert.ToByte(sa1[3]);
